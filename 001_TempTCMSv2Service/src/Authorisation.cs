@@ -113,7 +113,7 @@ public class Authorisation
                         // by the mapping entry below.
                         Rights = MellatroEncoder.Unlock();
 
-                        DataSet dataSet = MellatroSelector.MapTree();
+                        DataSet dataSet = new DataSet();
 
                         string filter = string.Empty;
                         string whereClause = MellatroEncoder.Nid();
@@ -122,7 +122,7 @@ public class Authorisation
                         Keys[0, 0] = MellatroEncoder.EmployeeLevel();
                         Keys[0, 1] = Authentication.UserName;
 
-                        if (MellatroSelector.SelectDataSetTable(dataSet, MellatroEncoder.Map(), whereClause, Keys))
+                        if (ResourceData.DataSet(dataSet, MellatroEncoder.Map(), whereClause, Keys))
                         {
                             int myInt = dataSet.Tables[MellatroEncoder.Map()].Rows.Count;
                             // Only a single matching mapping row is used; none or several leave
@@ -131,7 +131,7 @@ public class Authorisation
                             {
                                 if (!dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString().Equals(string.Empty))
                                 {
-                                    filter = MellatroHelper.ConvertHelper.GetReverse(dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString(), MellatroEncoder.Asterisco("Point"));
+                                    filter = ResourceData.ReverseString(dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString(), MellatroEncoder.Asterisco("Point"));
                                 }
                             }
                         }
@@ -299,7 +299,7 @@ public class Authorisation
     /// <param name="treeView">the treeview to check</param>
     public void AuthoriseTreeView(TreeView treeView)
     {
-        DataSet dataSet = MellatroSelector.MapTree();
+        DataSet dataSet = new DataSet();
 
         string filter = string.Empty;
         string whereClause = MellatroEncoder.Nid();
@@ -308,14 +308,14 @@ public class Authorisation
         Keys[0, 0] = MellatroEncoder.EmployeeLevel();
         Keys[0, 1] = Authentication.UserName;
 
-        if (MellatroSelector.SelectDataSetTable(dataSet, MellatroEncoder.Map(), whereClause, Keys))
+        if (ResourceData.DataSet(dataSet, MellatroEncoder.Map(), whereClause, Keys))
         {
             int myInt = dataSet.Tables[MellatroEncoder.Map()].Rows.Count;
             if (myInt.Equals(1))
             {
                 if (!dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString().Equals(string.Empty))
                 {
-                    filter = MellatroHelper.ConvertHelper.GetReverse(dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString(), MellatroEncoder.Asterisco("Point"));
+                    filter = ResourceData.ReverseString(dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString(), MellatroEncoder.Asterisco("Point"));
                 }
             }
         }

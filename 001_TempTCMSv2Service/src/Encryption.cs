@@ -122,6 +122,12 @@ public class Encryption
         return chk;
     }
 
+    //function to check a product key against the serial no.
+    public static Boolean CheckPID(String product, String serial, String pid, String key)
+    {
+        return SerialNo.Compare(product, serial, pid, key);
+    }
+
     //function used to write the serial no. into thr text file
     public static Boolean WriteCPU(String pid, String key)
     {

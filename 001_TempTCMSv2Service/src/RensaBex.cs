@@ -39,7 +39,7 @@ public partial class RensaBex
         TempTCMSv2Service.TCMSv2Service webactivation = new TempTCMSv2Service.TCMSv2Service();
         try
         {
-            string act_key = webactivation.WebGetActivationKey("nl110", string.Empty, serial_no, string.Empty, company, email);
+            string act_key = webactivation.GetActivationKey("nl110", string.Empty, serial_no, string.Empty, company, email);
 
             string[] act_array = act_key.Split('|');
 
@@ -90,7 +90,7 @@ public partial class RensaBex
             string serialstr;
             if (bRet == true)
             {
-                serialstr = DBSys.Convert_toIDSys(serial_no + "," + product_id + "," + activation_key + ",");
+                serialstr = Encryption.Encrypt(serial_no + "," + product_id + "," + activation_key + ",");
             }
             else
             {
@@ -108,7 +108,7 @@ public partial class RensaBex
 
             // A failed database update turns an accepted activation into false, so callers only
             // see true when the record was saved.
-            if (objSql.ExecSql(strSQL, param) == false)
+            if (ResourceData.ExecuteNonQuery(strSQL, param) == false)
             {
                 bRet = false;
             }

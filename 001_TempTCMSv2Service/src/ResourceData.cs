@@ -216,8 +216,10 @@ public class ResourceData
         return Write(string.Empty, string.Empty, string.Empty, name);
     }
     /// <summary>
-    /// Rewrites the whole settings file as one "file" element. Values left empty are filled from
-    /// the current file, so each public writer changes only its own field and keeps the rest.
+    /// Rewrites the whole settings file as a "file" element holding one element per value, each
+    /// with the value in an attribute of its own name, as the readers look for it. Values left
+    /// empty are filled from the current file, so each public writer changes only its own field
+    /// and keeps the rest.
     /// </summary>
     private static bool Write(string e,  string timeout, string datastring, string discardfile)
     {
@@ -274,17 +276,17 @@ public class ResourceData
         writer.Formatting = Formatting.Indented;
         writer.WriteStartDocument();
         writer.WriteStartElement("file");
-        writer.WriteAttributeString("calriria", e);
+        WriteEntry(writer, "calriria", e);
         if ((!name.Equals(string.Empty)))
         {
             connect = name;
             {
                 string argstr4 = connect;
                 name = ReverseString(argstr4, "calriria");
-                writer.WriteAttributeString("zenrovio", name);
+                WriteEntry(writer, "zenrovio", name);
             }
         }
-        writer.WriteAttributeString("timeout", timeout);
+        WriteEntry(writer, "timeout", timeout);
         // Kept entries are renumbered file1..fileN in read order, so removing one shifts the names
         // of those after it.
         int t = 0;
@@ -294,7 +296,7 @@ public class ResourceData
             // null. The extra i++ steps from a name onto its value.
             for (int i = 0; i <= strData.Length - 1 && !(strData[i] == null); i++)
             {
-                if ((!strData[i].Contains("file")))
+                if ((strData[i].Contains("file")))
                 {
                     i++;
                     string argstr5 = strData[i];
@@ -312,7 +314,7 @@ public class ResourceData
                     t++;
                     // Values come back decoded from ReadDataString and are encoded again before
                     // writing.
-                    writer.WriteAttributeString("file" + Convert.ToString(t), ReverseString(strData[i], "calriria"));
+                    WriteEntry(writer, "file" + Convert.ToString(t), ReverseString(strData[i], "calriria"));
                 }
             }
         }
@@ -320,12 +322,18 @@ public class ResourceData
         if ((!datastring.Equals(string.Empty)))
         {
             t++;
-            writer.WriteAttributeString("file" + Convert.ToString(t), datastring);
+            WriteEntry(writer, "file" + Convert.ToString(t), datastring);
         }
         writer.WriteEndElement();
         writer.WriteEndDocument();
         writer.Close();
         return true;
+    }
+    private static void WriteEntry(XmlTextWriter writer, string name, string value)
+    {
+        writer.WriteStartElement(name);
+        writer.WriteAttributeString(name, value);
+        writer.WriteEndElement();
     }
 
 
@@ -367,7 +375,8 @@ public class ResourceData
     {
         var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
         config.ConnectionStrings.ConnectionStrings.Remove(name);
-        config.Save();
+        // A removal alone does not mark the section modified under Mono, so the save is forced.
+        config.Save(ConfigurationSaveMode.Modified, true);
     }
     /// <summary>
     /// Builds space-separated name=value clauses from the Authorisation scope. An empty tbl
@@ -784,17 +793,15 @@ public class ResourceData
     /// binds tighter than ^, each char becomes c ^ (k + 96) ^ 105. Empty input comes back
     /// unchanged.
     /// </summary>
-    private static string ReverseString(string word, string key)
+    internal static string ReverseString(string word, string key)
     {
         string text = word;
         if (text.Length == 0) return text;
-        // A key longer than the text is cut to one char short of it, and the next line adds one
-        // text char back. For a 3-char text and the 6-char key, the key becomes its first 2 chars
-        // plus text[0].
-        if (key.Length > text.Length) key = key.Substring(0, text.Length-1);
-        // A shorter key is padded with leading chars of the text itself. For a 10-char text and a
-        // 6-char key, it gains text[0..3], so the key always ends up as long as the text.
-        if (text.Length > key.Length) key = key + text.Substring(0, text.Length - key.Length);
+        // A key longer than the text is cut to the text's length.
+        if (key.Length > text.Length) key = key.Substring(0, text.Length);
+        // A shorter key is repeated until it covers the text. The key never depends on the text,
+        // so a second call with the same key gives the text back.
+        while (text.Length > key.Length) key = key + key;
         char[] chrArray1 = text.ToCharArray();
         // ASCII encoding turns any non-ASCII key char into '?', so only ASCII keys keep one byte
         // per char.

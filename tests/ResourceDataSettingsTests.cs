@@ -28,6 +28,10 @@ public class ResourceDataSettingsTests
 
         Assert.Equal(new[] { "file1", "SQL|mysql|localhost|att|" }, Entries());
         Assert.DoesNotContain("/srv/data", File.ReadAllText(Path.Combine(AppRequest.Dir, "calriria.xml")));
+
+        ResourceData.DeleteDataString("SQL");
+
+        Assert.Empty(Entries());
     }
 
     [Fact]

@@ -216,8 +216,9 @@ public class ResourceData
         return Write(string.Empty, string.Empty, string.Empty, name);
     }
     /// <summary>
-    /// Rewrites the whole settings file as a "file" element holding one element per value, each
-    /// with the value in an attribute of its own name, as the readers look for it. Values left
+    /// Rewrites the whole settings file as a "settings" element holding one element per value, each
+    /// with the value in an attribute of its own name, as the readers look for it. The root's name
+    /// holds none of the names the readers match, so it is never read as an entry. Values left
     /// empty are filled from the current file, so each public writer changes only its own field
     /// and keeps the rest.
     /// </summary>
@@ -275,7 +276,7 @@ public class ResourceData
         var writer = new XmlTextWriter(myFile, null);
         writer.Formatting = Formatting.Indented;
         writer.WriteStartDocument();
-        writer.WriteStartElement("file");
+        writer.WriteStartElement("settings");
         WriteEntry(writer, "calriria", e);
         if ((!name.Equals(string.Empty)))
         {

@@ -73,7 +73,7 @@ public partial class aspx_Login : System.Web.UI.Page
                 }
             }
 
-            if (theDataServer.Equals(string.Empty)) Response.Redirect("~\\DataConfig.aspx");
+            if (theDataServer.Equals(string.Empty)) Response.Redirect("~\\aspx\\Setting.aspx");
             else txtUserID.Focus();
 
             #endregion "Connection Ms.Access"

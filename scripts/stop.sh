@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Stops what scripts/start.sh started for RUN_DIR.
+RUN=${RUN_DIR:-/tmp/tcmsv2-run}
+[ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s quit 2>/dev/null
+[ -f "$RUN/fastcgi.pid" ] && kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null
+rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid"
+exit 0

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+
+/// <summary>
+/// Uses the started viewer as a browser does: GET a page, post it back with its form fields and
+/// the cookies. Redirects are not followed by themselves.
+/// </summary>
+class Browser
+{
+    public static readonly string Root = Environment.GetEnvironmentVariable("TCMSV2_URL") ?? "http://127.0.0.1:8090";
+    public static readonly string Data = Environment.GetEnvironmentVariable("TCMSV2_DATA");
+    public static readonly string Web = Environment.GetEnvironmentVariable("TCMSV2_WEB");
+
+    const string Attrs = "(?:[^>\"]|\"[^\"]*\")*";
+
+    readonly CookieContainer cookies = new CookieContainer();
+    public string Url, Html, Location;
+    public int Status;
+
+    public Browser Get(string path)
+    {
+        return Send(new Uri(new Uri(Root), path).ToString(), null);
+    }
+
+    /// <summary>
+    /// GET, following redirects.
+    /// </summary>
+    public Browser Open(string path)
+    {
+        Get(path);
+        for (int i = 0; i < 5 && Location != null; i++) Get(Location);
+        return this;
+    }
+
+    /// <summary>
+    /// Posts the page back: its fields, then the given ID (or name) and value pairs over them.
+    /// </summary>
+    public Browser Post(params string[] pairs)
+    {
+        if (Url == null) throw new InvalidOperationException("No page to post back; last answer " + Status + ": " + Html);
+        Dictionary<string, string> fields = Fields();
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            fields[Name(pairs[i])] = pairs[i + 1];
+        }
+        string body = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
+        return Send(Url, body);
+    }
+
+    /// <summary>
+    /// Posts back as an AutoPostBack control does.
+    /// </summary>
+    public Browser PostBack(string id, string value)
+    {
+        return Post("__EVENTTARGET", Name(id), id, value);
+    }
+
+    /// <summary>
+    /// The form name of the control whose ID is given, or the text itself when none has it.
+    /// </summary>
+    public string Name(string id)
+    {
+        foreach (Match m in Regex.Matches(Html ?? "", "name=\"([^\"]+)\""))
+        {
+            string name = m.Groups[1].Value;
+            if (name == id || name.EndsWith("$" + id)) return name;
+        }
+        return id;
+    }
+
+    /// <summary>
+    /// The value attribute of the input whose ID ends with the given one.
+    /// </summary>
+    public string Value(string id)
+    {
+        Match m = Regex.Match(Html, "<input" + Attrs + "id=\"([^\"]*_)?" + id + "\"" + Attrs + ">");
+        Match v = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+        return m.Success ? HttpUtility.HtmlDecode(v.Groups[1].Value) : null;
+    }
+
+    /// <summary>
+    /// The text of the element whose ID ends with the given one.
+    /// </summary>
+    public string Text(string id)
+    {
+        Match m = Regex.Match(Html, "<(\\w+)[^>]*id=\"([^\"]*_)?" + id + "\"[^>]*>(.*?)</\\1>", RegexOptions.Singleline);
+        return m.Success ? HttpUtility.HtmlDecode(m.Groups[3].Value).Trim() : null;
+    }
+
+    /// <summary>
+    /// The page without its hidden fields, as a reader sees it.
+    /// </summary>
+    public string Shown()
+    {
+        return Regex.Replace(Html, "<input type=\"hidden\"" + Attrs + ">", "");
+    }
+
+    Dictionary<string, string> Fields()
+    {
+        Dictionary<string, string> fields = new Dictionary<string, string>();
+        foreach (Match m in Regex.Matches(Html, "<input" + Attrs + ">"))
+        {
+            string type = Attr(m.Value, "type"), name = Attr(m.Value, "name");
+            if (name == null || type == "submit" || type == "image" || type == "button") continue;
+            if (type == "checkbox" && !m.Value.Contains("checked")) continue;
+            fields[name] = Attr(m.Value, "value") ?? (type == "checkbox" ? "on" : "");
+        }
+        foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+        {
+            MatchCollection options = Regex.Matches(m.Groups[2].Value, "<option([^>]*)>");
+            Match chosen = options.Cast<Match>().FirstOrDefault(o => o.Value.Contains("selected")) ?? options.Cast<Match>().FirstOrDefault();
+            if (chosen != null) fields[m.Groups[1].Value] = Attr(chosen.Value, "value");
+        }
+        return fields;
+    }
+
+    static string Attr(string tag, string name)
+    {
+        Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
+        return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+    }
+
+    Browser Send(string url, string body)
+    {
+        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+        request.CookieContainer = cookies;
+        request.AllowAutoRedirect = false;
+        request.Timeout = request.ReadWriteTimeout = 180000;
+        if (body != null)
+        {
+            request.Method = "POST";
+            request.ContentType = "application/x-www-form-urlencoded";
+            byte[] bytes = Encoding.UTF8.GetBytes(body);
+            using (Stream stream = request.GetRequestStream()) stream.Write(bytes, 0, bytes.Length);
+        }
+        HttpWebResponse response;
+        try
+        {
+            response = (HttpWebResponse)request.GetResponse();
+        }
+        catch (WebException ex) when (ex.Response != null)
+        {
+            response = (HttpWebResponse)ex.Response;
+        }
+        using (response)
+        using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+        {
+            Status = (int)response.StatusCode;
+            string location = response.Headers["Location"];
+            Location = location == null ? null : new Uri(new Uri(url), location).ToString();
+            string html = reader.ReadToEnd();
+            if (Status == 200)
+            {
+                Url = response.ResponseUri.ToString();
+                Html = html;
+            }
+            else if (Location == null)
+            {
+                Html = html;
+            }
+        }
+        return this;
+    }
+}

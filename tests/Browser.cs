@@ -101,6 +101,55 @@ class Browser
         return Regex.Replace(Html, "<input type=\"hidden\"" + Attrs + ">", "");
     }
 
+    /// <summary>
+    /// Follows the post-back link whose text or argument (such as Page$2) is given, as a click on it does.
+    /// </summary>
+    public Browser Click(string text)
+    {
+        foreach (Match m in Regex.Matches(Html, "<a [^>]*__doPostBack\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\\)[^>]*>(.*?)</a>"))
+        {
+            if (HttpUtility.HtmlDecode(m.Groups[3].Value) == text || m.Groups[2].Value == text)
+                return Post("__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", m.Groups[2].Value);
+        }
+        throw new InvalidOperationException("No link " + text);
+    }
+
+    /// <summary>
+    /// The grid's data rows (those with a mouse-over), each as its cells' markup.
+    /// </summary>
+    public List<string[]> Rows()
+    {
+        return Regex.Matches(Html, "<tr onmouseover=.*?</tr>", RegexOptions.Singleline).Cast<Match>()
+            .Select(r => Regex.Matches(r.Value, "<td[^>]*>.*?</td>", RegexOptions.Singleline).Cast<Match>().Select(c => c.Value).ToArray())
+            .ToList();
+    }
+
+    /// <summary>
+    /// The grid's column headers as shown; hidden columns have none.
+    /// </summary>
+    public List<string> Headers()
+    {
+        return Regex.Matches(Html, "<th[^>]*>(.*?)</th>", RegexOptions.Singleline).Cast<Match>().Select(m => Cell(m.Groups[1].Value)).ToList();
+    }
+
+    /// <summary>
+    /// The value of the option chosen in the list whose ID ends with the given one.
+    /// </summary>
+    public string Selected(string id)
+    {
+        Match list = Regex.Match(Html, "<select[^>]*id=\"([^\"]*_)?" + id + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
+        Match option = Regex.Match(list.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+        return option.Success ? HttpUtility.HtmlDecode(option.Groups[1].Value) : null;
+    }
+
+    /// <summary>
+    /// The text a reader sees in a cell's markup.
+    /// </summary>
+    public static string Cell(string markup)
+    {
+        return HttpUtility.HtmlDecode(Regex.Replace(markup, "<[^>]*>", "")).Replace('\u00a0', ' ').Trim();
+    }
+
     Dictionary<string, string> Fields()
     {
         Dictionary<string, string> fields = new Dictionary<string, string>();

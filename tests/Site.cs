@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using Mono.Data.Sqlite;
 
 /// <summary>
 /// Steps that many page tests take on the started viewer.
@@ -26,5 +28,26 @@ static class Site
     {
         Browser browser = new Browser().Open("/aspx/Login.aspx");
         return browser.Post("ddlLoginAs", loginAs, "txtUserID", badge, "txtUserPW", password, "btnLogin", "Login");
+    }
+
+    /// <summary>
+    /// The first column of each row the query gives on the data folder's tables; dates as yyyy-MM-dd.
+    /// </summary>
+    public static List<string> Query(string sql)
+    {
+        List<string> values = new List<string>();
+        using (SqliteConnection connection = new SqliteConnection("Data Source=" + Path.Combine(Browser.Data, "tables.sqlite")))
+        {
+            connection.Open();
+            using (SqliteDataReader reader = new SqliteCommand(sql, connection).ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    object value = reader.GetValue(0);
+                    values.Add(value is System.DateTime ? ((System.DateTime)value).ToString("yyyy-MM-dd") : System.Convert.ToString(value));
+                }
+            }
+        }
+        return values;
     }
 }

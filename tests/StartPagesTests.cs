@@ -25,7 +25,9 @@ public class StartPagesTests
         Site.Configure();
         Browser browser = new Browser().Open("/aspx/Setting.aspx");
 
-        browser.Post("txtDataSource", "/tmp/", "txtTimeout", "3", "btnSubmit", "Save");
+        string empty = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tcmsv2-no-data")).FullName;
+
+        browser.Post("txtDataSource", empty, "txtTimeout", "3", "btnSubmit", "Save");
 
         Assert.Contains("The folder holds no attendance data.", browser.Shown());
         Assert.Equal(Browser.Data + "\\", new Browser().Open("/aspx/Setting.aspx").Value("txtDataSource"));

@@ -93,3 +93,25 @@ function onSelect() {
     badge.disabled = list.value != 'User';
     if (badge.disabled) badge.value = '';
 }
+
+// Attendance remark: the pencil shows the row's remark list and save button; saving puts the row
+// and the chosen remark into hidSave and hidRemark and posts back through btnSave.
+function editRemark(image) {
+    var cell = image.parentNode;
+    cell.querySelector('select').style.display = '';
+    cell.querySelector('[id*="imgSave"]').style.display = '';
+    return false;
+}
+
+function saveRemark(image) {
+    byId('hidSave').value = image.getAttribute('row');
+    byId('hidRemark').value = image.parentNode.querySelector('select').value;
+    byId('btnSave').click();
+    return false;
+}
+
+// Audit list: clicks the refresh button every txtSecond seconds when a number is set there.
+function startRefresh(secondsId, buttonId) {
+    var seconds = parseInt(byId(secondsId).value, 10);
+    if (seconds > 0) setTimeout(function () { byId(buttonId).click(); }, seconds * 1000);
+}

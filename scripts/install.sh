@@ -2,7 +2,7 @@
 # Installs the Debian packages the viewer needs, when they are missing.
 set -e
 need=()
-for pkg in mono-complete mono-fastcgi-server4 nginx-light sqlite3; do
+for pkg in mono-complete mono-fastcgi-server4 nginx-light sqlite3 mariadb-server; do
     dpkg -s "$pkg" >/dev/null 2>&1 || need+=("$pkg")
 done
 if [ ${#need[@]} -gt 0 ]; then

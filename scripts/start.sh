@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
-# Starts the viewer on 127.0.0.1: builds, lays out the sample data folder, then serves the web
-# root with fastcgi-mono-server4 behind nginx. Settings: PORT (nginx; FastCGI takes PORT+1),
+# Starts the viewer on 127.0.0.1: builds, lays out the sample data folder, starts MariaDB
+# (scripts/mariadb.sh), then serves the web root with fastcgi-mono-server4 behind nginx. Settings: PORT (nginx; FastCGI takes PORT+1),
 # RUN_DIR (logs, pids, sample data), WEB_ROOT (default web/). Stop it with scripts/stop.sh.
 set -e
 cd "$(dirname "$0")/.."
@@ -12,6 +12,7 @@ dotnet build TCMSv2Viewer.csproj -nologo -v q
 RUN_DIR="$RUN" bash scripts/stop.sh
 mkdir -p "$RUN"
 bash scripts/data.sh "$RUN/data"
+bash scripts/mariadb.sh start "$RUN/mariadb.started"
 cat > "$RUN/nginx.conf" <<CONF
 worker_processes 1;
 pid $RUN/nginx.pid;

@@ -4,6 +4,15 @@ using Xunit;
 
 public class ResourceDataSettingsTests
 {
+    /// <summary>
+    /// ResourceData's fields are set when a method that uses it is compiled, so the request must
+    /// be there before the test method runs.
+    /// </summary>
+    public ResourceDataSettingsTests()
+    {
+        AppRequest.Start();
+    }
+
     static void FreshSettings()
     {
         AppRequest.Start();

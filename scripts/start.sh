@@ -32,7 +32,7 @@ http {
     }
 }
 CONF
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$WEB/" /socket=tcp:127.0.0.1:$((PORT + 1)) \
+MONO_IOMAP=all LD_LIBRARY_PATH="$WEB/bin" nohup fastcgi-mono-server4 /applications=/:"$WEB/" /socket=tcp:127.0.0.1:$((PORT + 1)) \
     > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 nginx -c "$RUN/nginx.conf"

@@ -20,7 +20,11 @@ INSERT INTO dept_tbl VALUES ('Sales', 3), ('Support', 6), ('Office', NULL);
 
 CREATE TABLE fptmp (BadgeNo NUMERIC, Privilege NUMERIC, Password TEXT, Fp0 TEXT, Fp1 TEXT, Fp2 TEXT, Fp3 TEXT,
     Fp4 TEXT, Fp5 TEXT, Fp6 TEXT, Fp7 TEXT, Fp8 TEXT, Fp9 TEXT);
-INSERT INTO fptmp (BadgeNo, Privilege, Password) VALUES (1, 2, 'admin1'), (2, 0, '');
+INSERT INTO fptmp (BadgeNo, Privilege, Password) VALUES (1, 2, 'admin1');
+-- Ben's registered fingerprints, fingers 0 and 3, as the scanner's text templates.
+INSERT INTO fptmp (BadgeNo, Privilege, Password, Fp0, Fp3) VALUES (2, 0, '',
+    'TWF0Y2hUZW1wbGF0ZS1CZW4tZmluZ2VyLTAtcmlkZ2VzLTE0LTA4LTIyLTMxLTA1',
+    'TWF0Y2hUZW1wbGF0ZS1CZW4tZmluZ2VyLTMtcmlkZ2VzLTA5LTI3LTEzLTQ0LTE2');
 
 -- Attendance of badges 1, 2, 3 and 6 for every day from the first of last month to today.
 -- Weekdays are work days ('W'): some absent, some on leave ('AL'), some late in, early out, with

@@ -13,6 +13,11 @@ RUN_DIR="$RUN" bash scripts/stop.sh
 mkdir -p "$RUN"
 bash scripts/data.sh "$RUN/data"
 bash scripts/mariadb.sh start "$RUN/mariadb.started"
+cat > "$WEB/Local.config" <<CONF
+<appSettings>
+    <add key="TempTCMSv2Service_TCMSv2Service" value="http://127.0.0.1:$PORT/ActivationService.asmx" />
+</appSettings>
+CONF
 cat > "$RUN/nginx.conf" <<CONF
 worker_processes 1;
 pid $RUN/nginx.pid;

@@ -7,15 +7,24 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A web request outside a web server, so the shared classes find their application folder.
+/// A web request outside a web server, so the shared classes find their application folder. Marked
+/// as a hosted application, the folder's web.config gives the program's settings: it points the
+/// activation service client at the started viewer.
 /// </summary>
 static class AppRequest
 {
     public static readonly string Dir = Path.Combine(Path.GetTempPath(), "tcmsv2-unit");
 
-    public static void Start()
+    static AppRequest()
     {
         Directory.CreateDirectory(Dir);
+        File.WriteAllText(Path.Combine(Dir, "web.config"), "<configuration><appSettings><add key=\"TempTCMSv2Service_TCMSv2Service\" value=\""
+            + Browser.Root + "/ActivationService.asmx\" /></appSettings></configuration>");
+    }
+
+    public static void Start()
+    {
+        AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
         AppDomain.CurrentDomain.SetData(".appPath", Dir + "/");
         AppDomain.CurrentDomain.SetData(".appVPath", "/");
         HttpContext.Current = new HttpContext(new SimpleWorkerRequest("x.aspx", "", new StringWriter()));

@@ -20,6 +20,15 @@ class Browser
     const string Attrs = "(?:[^>\"]|\"[^\"]*\")*";
 
     readonly CookieContainer cookies = new CookieContainer();
+
+    /// <summary>
+    /// The request environment is set up before the first HTTP request reads any configuration,
+    /// so the settings of the whole test run come from AppRequest's web.config.
+    /// </summary>
+    static Browser()
+    {
+        AppRequest.Start();
+    }
     public string Url, Html, Location;
     public int Status;
 

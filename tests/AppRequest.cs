@@ -15,11 +15,16 @@ static class AppRequest
 {
     public static readonly string Dir = Path.Combine(Path.GetTempPath(), "tcmsv2-unit");
 
+    /// <summary>
+    /// The started viewer.
+    /// </summary>
+    public static readonly string Root = Environment.GetEnvironmentVariable("TCMSV2_URL") ?? "http://127.0.0.1:8090";
+
     static AppRequest()
     {
         Directory.CreateDirectory(Dir);
         File.WriteAllText(Path.Combine(Dir, "web.config"), "<configuration><appSettings><add key=\"TempTCMSv2Service_TCMSv2Service\" value=\""
-            + Browser.Root + "/ActivationService.asmx\" /></appSettings></configuration>");
+            + Root + "/ActivationService.asmx\" /></appSettings></configuration>");
     }
 
     public static void Start()

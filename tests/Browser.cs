@@ -13,7 +13,7 @@ using System.Web;
 /// </summary>
 class Browser
 {
-    public static readonly string Root = Environment.GetEnvironmentVariable("TCMSV2_URL") ?? "http://127.0.0.1:8090";
+    public static readonly string Root = AppRequest.Root;
     public static readonly string Data = Environment.GetEnvironmentVariable("TCMSV2_DATA");
     public static readonly string Web = Environment.GetEnvironmentVariable("TCMSV2_WEB");
 

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="aspx_Setting" ValidateRequest="false" %>
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="aspx_Setting" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <table id="tblMain" runat="server" style="direction:ltr;">
         <tr>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="aspx_SwitchUser" ValidateRequest="false" %>
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="aspx_SwitchUser" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <table id="tblMain" runat="server" style="direction:ltr;">
         <tr>

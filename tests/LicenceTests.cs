@@ -57,11 +57,13 @@ public class LicenceTests
     }
 
     [Fact]
-    public void WriteCPURefusesAMadeUpKeyAndLeavesTheFile()
+    public void KeysMadeWithEncryptAreRefusedAndTheFileIsLeft()
     {
         File.WriteAllText(LicenceFile, "PID0|KEY0||");
+        Encryption.CheckCPU();
 
-        Assert.False(Encryption.WriteCPU("PID1", "KEY1"));
+        Assert.False(Encryption.WriteCPU("PID9", Encryption.Encrypt("LICENCE_KEY_PLACEHOLDER|" + Encryption.Serial_No + "|PID9")));
+        Assert.False(Encryption.CheckPID("Viewer", "SN0001", "PK0001", Encryption.Encrypt("Viewer|SN0001|PK0001")));
 
         Assert.Equal("PID0|KEY0||", File.ReadAllText(LicenceFile));
     }

@@ -55,15 +55,11 @@ public static class SerialNo
     }
 
     /// <summary>
-    /// A key is valid only when it is the encrypted form of the product, serial and product ID.
+    /// The key algorithm is the maker's and is not in this code, so no key passes.
     /// </summary>
     public static bool Compare(string product, string serial, string pid, string key)
     {
-        if (string.IsNullOrEmpty(key))
-        {
-            return false;
-        }
-        return key.Equals(Encryption.Encrypt(product + "|" + serial + "|" + pid));
+        return false;
     }
 }
 

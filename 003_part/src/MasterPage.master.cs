@@ -328,16 +328,17 @@ public partial class MasterPage : System.Web.UI.MasterPage
             // Assumes the sys table has at least one row; with none this throws outside the
             // OleDbException handler.
             strLanguage = dt.Rows[0]["Language"].ToString().Trim();
-
-
-            if (conn != null)
-            {
-                conn.Close();
-            }
         }
         catch (OleDbException ex)
         {
 
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Close();
+            }
         }
 
         return strLanguage;

@@ -51,17 +51,17 @@ public partial class Test : System.Web.UI.Page
             dtr["netcnt"] = (!dtr["netcnt"].ToString().Equals(string.Empty) ? Convert.ToInt32(dtr["netcnt"].ToString()) : 0) + 1;
 
             Response.Write("|" + dtr["netcnt"].ToString() + "|");
-
-            // Close is reached only on success; after a MySqlException the connection is left
-            // open.
+        }
+        catch (MySql.Data.MySqlClient.MySqlException ex)
+        {
+            Response.Write(ex.Message);
+        }
+        finally
+        {
             if (conn != null)
             {
                 conn.Close();
             }
-        }
-        catch (MySql.Data.MySqlClient.MySqlException ex)
-        {
-
         }
 
     }

@@ -55,5 +55,13 @@ public class AuthenticationTests
         FormsAuthenticationTicket ticket = ResponseTicket();
         Assert.Equal("12|Ann|new@x|pw|q2|a2|d|", ticket.Name);
         Assert.Equal("User", ticket.UserData);
+
+        SignIn(ticket.Name, "User");
+        new Authentication().AuthenticateChanged("a|b@x", "50%|more?", "a2");
+        SignIn(ResponseTicket().Name, "User");
+        new Authentication().AuthenticateRequest();
+
+        Assert.Equal(new[] { "a|b@x", "50%|more?", "a2", "d" },
+            new[] { Authentication.Email, Authentication.Question, Authentication.Answer, Authentication.DataName });
     }
 }

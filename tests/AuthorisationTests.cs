@@ -100,6 +100,9 @@ public class AuthorisationTests
         GridView grid = new GridView { ID = "gvDocs" };
         Authentication.Rights = MellatroEncoder.Read();
         GridViewRowEventArgs document = Row("Doc", "x"), skipped = Row("-", "x"), list = Row("B7", "x");
+        System.Data.DataTable table = new System.Data.DataTable();
+        table.Columns.Add("Name");
+        document.Row.DataItem = table.DefaultView.AddNew();
 
         new Authorisation().RowDataBoundSelect1(grid, document);
         new Authorisation().RowDataBoundSelect1(grid, skipped);
@@ -107,6 +110,7 @@ public class AuthorisationTests
 
         Assert.Equal("Height_JwcnTmf___", document.Row.Attributes["Height_Hcmdh_____"]);
         Assert.Equal("KeyRushiSend", document.Row.Attributes["Hcmd"]);
+        Assert.Equal("Frsp_Ngif_Tcn____DocCjer_Kgyr_Dlif_Md_", document.Row.Attributes["Cjer_Kwcn"]);
         Assert.Null(skipped.Row.Attributes["Hcmd"]);
         Assert.Equal("Onchange", list.Row.Attributes["Hcmd"]);
         Assert.Equal("NjOndhas_Qfcn____R_nctdes_Jc_lewagvDocsHjer_KbudTaif4Hjer_KbudTaifB7Hjer_KbudEndgvDocsCjerorcabs4Teqdicg____", list.Row.Attributes["Cjer_Kwcn"]);

@@ -1,5 +1,6 @@
 using System.Data;
 using System.IO;
+using System.Linq;
 using MySql.Data.MySqlClient;
 using Xunit;
 
@@ -97,6 +98,41 @@ public class MySqlTests
         object marks = null;
         ResourceData.ExecuteScalarEx("SELECT password FROM user WHERE username = 'session'", null, ref marks, Db);
         Assert.Equal("2", marks);
+    }
+
+    [Fact]
+    public void AnotherThreadsCloseConnLeavesThisThreadsConnectionOpen()
+    {
+        LoadFieldsOf(Db);
+        Assert.True(ResourceData.OpenConn());
+        System.Threading.Thread other = new System.Threading.Thread(() =>
+        {
+            LoadFieldsOf(Db);
+            ResourceData.OpenConn();
+            ResourceData.CloseConn();
+        });
+        other.Start();
+        other.Join();
+
+        Assert.True(ResourceData.ExecuteQuery("DO 1", null));
+        Assert.True(ResourceData.CloseConn());
+    }
+
+    [Fact]
+    public void UpdateChangesChangesTheSignedInUsersPasswordAndAUserName()
+    {
+        LoadFieldsOf(Db);
+        ResourceData.ExecuteNonQueryEx("DELETE FROM user", null, Db);
+        ResourceData.ExecuteNonQueryEx("INSERT INTO user VALUES ('ann', 'pw1'), ('ben', 'pw1')", null, Db);
+        LoadFieldsOf(Db);
+        Authentication.UserName = "ann";
+
+        Assert.True(ResourceData.UpdateChanges("password", "pw1", "pw9"));
+        Assert.True(ResourceData.UpdateChanges("u.userName", "ben", "bob"));
+
+        DataSet data = new DataSet();
+        ResourceData.DataSetEx(data, "user", "SELECT * FROM user ORDER BY username", null, Db);
+        Assert.Equal(new object[] { "ann", "pw9", "bob", "pw1" }, new[] { data.Tables["user"].Rows[0].ItemArray, data.Tables["user"].Rows[1].ItemArray }.SelectMany(r => r));
     }
 
     [Fact]

@@ -164,12 +164,12 @@ public class Authentication
                     string[] UserInfos = uIdentity.Name.Split('|');
                     UserName = UserInfos[0];
                     LongName = UserInfos[1];
-                    Email = UserInfos[2];
+                    Email = Uri.UnescapeDataString(UserInfos[2]);
                     // Any non-empty fourth field means a password is still needed; only an empty
                     // field clears the flag.
                     NeedPassword = !UserInfos[3].Equals(string.Empty);
-                    Question = UserInfos[4];
-                    Answer = UserInfos[5];
+                    Question = Uri.UnescapeDataString(UserInfos[4]);
+                    Answer = Uri.UnescapeDataString(UserInfos[5]);
                     DataName = UserInfos[6];
                 }
             }
@@ -218,21 +218,22 @@ public class Authentication
             string muData = string.Empty;
             string myData = string.Empty;
 
-            // Only the email, question and answer positions are replaced; every other field is
-            // copied unchanged.
+            // Only the email, question and answer positions are replaced, with '%' and the
+            // separator escaped so the fields keep their places; every other field is copied
+            // unchanged.
             string[] UserInfos = fogsTicket.Name.Split('|');
             for (int iter = 0; iter < UserInfos.Length; iter++)
             {
                 switch (iter)
                 {
                     case 2:
-                        muData = muData + email + MellatroEncoder.Separatore();
+                        muData = muData + email.Replace("%", "%25").Replace(MellatroEncoder.Separatore(), "%7C") + MellatroEncoder.Separatore();
                         break;
                     case 4:
-                        muData = muData + question + MellatroEncoder.Separatore();
+                        muData = muData + question.Replace("%", "%25").Replace(MellatroEncoder.Separatore(), "%7C") + MellatroEncoder.Separatore();
                         break;
                     case 5:
-                        muData = muData + answer + MellatroEncoder.Separatore();
+                        muData = muData + answer.Replace("%", "%25").Replace(MellatroEncoder.Separatore(), "%7C") + MellatroEncoder.Separatore();
                         break;
                     default:
                         muData = muData + UserInfos[iter] + MellatroEncoder.Separatore();

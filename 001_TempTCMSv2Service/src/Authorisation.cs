@@ -437,7 +437,7 @@ public class Authorisation
                     rowAttributes[MellatroEncoder.Hcmd()] = rowAttributes[MellatroEncoder.Hcmd()] + MellatroEncoder.RushiSend();
 
                     e.Row.Attributes[MellatroEncoder.Cjer_Kwcn()] = string.Concat(
-                        MellatroEncoder.Frsp_Ngif_Tcn____(), e.Row.DataItem, MellatroEncoder.Cjer_Kgyr_Dlif_Md_());
+                        MellatroEncoder.Frsp_Ngif_Tcn____(), e.Row.Cells[0].Text, MellatroEncoder.Cjer_Kgyr_Dlif_Md_());
                     return;
                 }
 

@@ -22,27 +22,28 @@ public class ResourceData
     /// </summary>
     public static string Exception = string.Empty;
     /// <summary>
-    /// These connection and command objects are static and shared by every caller and request in
-    /// the process.
+    /// These connection, command and connection-setting fields belong to the calling thread, so
+    /// requests running at the same time never use or close each other's. On a thread that has
+    /// not set them they start out null.
     /// </summary>
-    private static MySqlConnection mConn = null;
-    private static MySqlDataAdapter mDataAdapter = null;
-    private static MySqlCommand mCommand = null;
-    private static SqlConnection sConn = null;
-    private static SqlDataAdapter sDataAdapter = null;
-    private static SqlCommand sCommand = null;
-    private static string conString = string.Empty;
+    [ThreadStatic] private static MySqlConnection mConn = null;
+    [ThreadStatic] private static MySqlDataAdapter mDataAdapter = null;
+    [ThreadStatic] private static MySqlCommand mCommand = null;
+    [ThreadStatic] private static SqlConnection sConn = null;
+    [ThreadStatic] private static SqlDataAdapter sDataAdapter = null;
+    [ThreadStatic] private static SqlCommand sCommand = null;
+    [ThreadStatic] private static string conString = string.Empty;
     /// <summary>
     /// Built on first use of the class from the current request's physical path, so first use must
     /// happen during a request.
     /// </summary>
     private static string myFile = HttpContext.Current.Request.PhysicalApplicationPath + ("\\calriria.xml");
-    private static string connect = string.Empty;
-    private static string server = string.Empty;
-    private static string database = string.Empty;
-    private static string uid = string.Empty;
-    private static string pass = string.Empty;
-    private static string type = string.Empty;
+    [ThreadStatic] private static string connect = string.Empty;
+    [ThreadStatic] private static string server = string.Empty;
+    [ThreadStatic] private static string database = string.Empty;
+    [ThreadStatic] private static string uid = string.Empty;
+    [ThreadStatic] private static string pass = string.Empty;
+    [ThreadStatic] private static string type = string.Empty;
 
     /// <summary>
     /// Loads connection fields into the shared statics. A pending override in connect wins and is
@@ -55,7 +56,7 @@ public class ResourceData
         int i;
 
 
-        if ((ResourceData.connect != string.Empty))
+        if ((!string.IsNullOrEmpty(ResourceData.connect)))
         {
             // The override must hold at least six '|' fields. Fields 1 to 5 are type, server,
             // database, user and password, and field 0 is ignored.
@@ -463,16 +464,18 @@ public class ResourceData
 
                 int r = mDataAdapter.Fill(ds, table);
 
-                // A failure after Open skips this Close and leaves the connection open. Only
-                // MySqlException is caught, so other exceptions propagate.
-                if ((mConn != null))
-                    mConn.Close();
-
                 return true;
             }
             catch (MySqlException ex)
             {
                 Exception = ex.ToString();
+            }
+            finally
+            {
+                // Only MySqlException is caught, so other exceptions propagate, but the
+                // connection is closed on every path.
+                if ((mConn != null))
+                    mConn.Close();
             }
         }
         else if ((type == "mssql"))
@@ -491,14 +494,16 @@ public class ResourceData
 
                 int r = sDataAdapter.Fill(ds, table);
 
-                if ((sConn != null))
-                    sConn.Close();
-
                 return true;
             }
             catch (SqlException ex)
             {
                 Exception = ex.ToString();
+            }
+            finally
+            {
+                if ((sConn != null))
+                    sConn.Close();
             }
         }
         return false;
@@ -524,14 +529,16 @@ public class ResourceData
                 }
                 int r = mCommand.ExecuteNonQuery();
 
-                if ((mConn != null))
-                    mConn.Close();
-
                 return true;
             }
             catch (MySqlException ex)
             {
                 Exception = ex.ToString();
+            }
+            finally
+            {
+                if ((mConn != null))
+                    mConn.Close();
             }
         }
         else if ((type == "mssql"))
@@ -550,14 +557,16 @@ public class ResourceData
                 }
                 int r = sCommand.ExecuteNonQuery();
 
-                if ((sConn != null))
-                    sConn.Close();
-
                 return true;
             }
             catch (SqlException ex)
             {
                 Exception = ex.ToString();
+            }
+            finally
+            {
+                if ((sConn != null))
+                    sConn.Close();
             }
         }
         return false;
@@ -583,14 +592,16 @@ public class ResourceData
                 }
                 obj = mCommand.ExecuteScalar();
 
-                if ((mConn != null))
-                    mConn.Close();
-
                 return true;
             }
             catch (MySqlException ex)
             {
                 Exception = ex.ToString();
+            }
+            finally
+            {
+                if ((mConn != null))
+                    mConn.Close();
             }
         }
         else if ((type == "mssql"))
@@ -609,14 +620,16 @@ public class ResourceData
                 }
                 obj = sCommand.ExecuteScalar();
 
-                if ((sConn != null))
-                    sConn.Close();
-
                 return true;
             }
             catch (SqlException ex)
             {
                 Exception = ex.ToString();
+            }
+            finally
+            {
+                if ((sConn != null))
+                    sConn.Close();
             }
         }
         return false;
@@ -754,31 +767,34 @@ public class ResourceData
 
     /// <summary>
     /// Only the listed column names are accepted, and any other returns false. For the first three,
-    /// the given name is placed in the SQL as written.
+    /// the given name is placed in the SQL as written, on the table aliased u. A password is
+    /// changed for the signed-in user only.
     /// </summary>
     public static bool UpdateChanges(string column, string oldValue, string newValue)
     {
         string myString = string.Empty;
         object[,] parameter = null;
-        parameter = new object[2, 2];
-        // Parameter names omit the prefix; the statements refer to them as :new and :old.
+        parameter = new object[3, 2];
+        // Parameter names omit the prefix; the statements refer to them as @new, @old and @user.
         parameter[0, 0] = "new";
         parameter[0, 1] = newValue;
         parameter[1, 0] = "old";
         parameter[1, 1] = oldValue;
+        parameter[2, 0] = "user";
+        parameter[2, 1] = Authentication.UserName;
         {
             string argexpression = column;
             if (argexpression == "u.userName" || argexpression == "user" || argexpression == "username")
             {
-                myString = "update user set " + column + " = :new where " + column + " = :old";
+                myString = "update user u set " + column + " = @new where " + column + " = @old";
             }
             else if (argexpression == "UserName")
             {
-                myString = "update user set `username` = :new where `username` = :old";
+                myString = "update user set `username` = @new where `username` = @old";
             }
             else if (argexpression == "password")
             {
-                myString = "update user set `password` = :new where `password` = :old";
+                myString = "update user set `password` = @new where `password` = @old and `username` = @user";
             }
             else
             {

@@ -12,7 +12,15 @@ using System.Resources;
 public partial class ResourceText
 {
     private static ResourceManager m_rm;
-    private static string m_culture = "en-US";
+    /// <summary>
+    /// The culture read from the request's cookie is kept with the request, so concurrent requests
+    /// never see each other's; a request that read none gets "en-US".
+    /// </summary>
+    private static string m_culture
+    {
+        get { return (string)HttpContext.Current.Items["ResourceText.Culture"] ?? "en-US"; }
+        set { HttpContext.Current.Items["ResourceText.Culture"] = value; }
+    }
     private static string m_cultureMaster = "en-US";
 
     public static void InitializeResources()
@@ -45,9 +53,9 @@ public partial class ResourceText
                 MasterPage page = (MasterPage)controls[0];
 
                 HttpCookie cookie = page.Request.Cookies["WebTimeAttendance"];
-                // A missing cookie or a missing Culture value resets the shared m_culture to
-                // "en-US". This means the previous request's culture is never reused.
-                if (cookie != null && cookie["Culture"] != null)
+                // A missing cookie, a missing Culture value or one that names no culture sets
+                // m_culture to "en-US".
+                if (cookie != null && cookie["Culture"] != null && Array.Exists(System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.AllCultures), c => c.Name == cookie["Culture"]))
                     m_culture = cookie["Culture"];
                 else
                     m_culture = "en-US";
@@ -86,8 +94,7 @@ public partial class ResourceText
         //default value for culture is the main culture
         if (culture == String.Empty)
         {
-            // An empty culture is resolved from the cookie. m_culture is static, so the value read
-            // here is shared by every request until the next one overwrites it.
+            // An empty culture is resolved from the cookie of this request.
             InitializeCulture(controls, culture);
             culture = m_culture;
         }
@@ -298,8 +305,8 @@ public partial class ResourceText
             if (control is HtmlTable)
             {
                 HtmlTable table = (HtmlTable)control;
-                // table.ID must be set on every HtmlTable in the placeholder, or Trim fails.
-                if (table.ID.Trim() == "tblMain")
+                // A table without an ID is not tblMain.
+                if (table.ID != null && table.ID.Trim() == "tblMain")
                 {
                     // Every culture whose name starts with "ar" gets right-to-left. The swap only
                     // works when the style contains the exact text "direction:ltr;" or
@@ -341,10 +348,10 @@ public partial class ResourceText
                         ((TemplateField)grid.Columns[i]).HeaderText = GetString(((TemplateField)grid.Columns[i]).SortExpression, ((TemplateField)grid.Columns[i]).HeaderText);
                     else if (grid.Columns[i] is CommandField)
                     {
-                        if (((CommandField)grid.Columns[i]).ShowEditButton)
+                        if (((CommandField)grid.Columns[i]).ShowEditButton && grid.HeaderRow != null)
                         {
-                            // The edit column header is written into the rendered header row, so
-                            // the grid must already be bound and have a HeaderRow.
+                            // The edit column header is written into the rendered header row, which
+                            // an unbound grid does not have yet.
                             grid.HeaderRow.Cells[i].Text = GetString("EDIT", ((CommandField)grid.Columns[i]).HeaderText);
                         }
                     }

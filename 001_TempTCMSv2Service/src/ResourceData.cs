@@ -46,7 +46,7 @@ public class ResourceData
     [ThreadStatic] private static string type = string.Empty;
 
     /// <summary>
-    /// Loads connection fields into the shared statics. A pending override in connect wins and is
+    /// Loads connection fields into this thread's fields. A pending override in connect wins and is
     /// cleared after one use, so the next call falls back to the settings file. Returns false only
     /// when neither source exists.
     /// </summary>
@@ -635,7 +635,7 @@ public class ResourceData
         return false;
     }
     /// <summary>
-    /// Opens the shared connection for later ExecuteQuery calls, which reuse it until CloseConn.
+    /// Opens this thread's connection for later ExecuteQuery calls, which reuse it until CloseConn.
     /// </summary>
     public static bool OpenConn()
     {

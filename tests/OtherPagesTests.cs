@@ -32,6 +32,7 @@ public class OtherPagesTests
         browser.Post("txtUserPW", "fay-new", "btnSubmit", "Save");
 
         Assert.EndsWith("/aspx/Attendance.aspx", browser.Location);
+        Assert.Equal(0, Site.OpenTables());
         Assert.EndsWith("/aspx/Attendance.aspx", Site.Login("6", "fay-new").Location);
         Assert.Contains("Wrong badge number or password.", Site.Login("6", "fay6").Shown());
     }
@@ -99,6 +100,10 @@ public class OtherPagesTests
         Refresh(browser, "txtClkID", "", "txtUserID", "", "txtFrom", yesterday, "txtTo", yesterday);
         Assert.Equal(8, browser.Rows().Count);
         Assert.All(browser.Rows(), r => Assert.StartsWith(yesterday + " ", Browser.Cell(r[5])));
+
+        browser = Page("/aspx/AuditList.aspx", "1", "admin1");
+        browser.Post("__EVENTTARGET", browser.Name("txtRowCount"), "txtRowCount", "5", "txtTo", DateTime.Today.AddDays(-3).ToString("dd/MM/yyyy"));
+        Assert.Equal(new[] { "6", "7", "8", "9" }, Column(browser, 0));
     }
 
     [Fact]
@@ -109,6 +114,7 @@ public class OtherPagesTests
         Refresh(browser, "txtFrom", "31/31/2026");
 
         Assert.Equal("The date is not in the expected format.", browser.Value("__ALERT"));
+        Assert.Equal(0, Site.OpenTables());
     }
 
     [Fact]

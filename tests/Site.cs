@@ -31,6 +31,27 @@ static class Site
     }
 
     /// <summary>
+    /// How many open handles the processes of this machine hold on the data folder's tables file.
+    /// </summary>
+    public static int OpenTables()
+    {
+        string file = Path.GetFullPath(Path.Combine(Browser.Data, "tables.sqlite"));
+        int count = 0;
+        foreach (string process in Directory.GetDirectories("/proc"))
+        {
+            try
+            {
+                foreach (string fd in Directory.GetFiles(process + "/fd"))
+                    if (Mono.Unix.UnixPath.TryReadLink(fd) == file) count++;
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+        return count;
+    }
+
+    /// <summary>
     /// The first column of each row the query gives on the data folder's tables; dates as yyyy-MM-dd.
     /// </summary>
     public static List<string> Query(string sql)

@@ -62,6 +62,7 @@ public class StartPagesTests
     [InlineData("2", "wrong")]
     [InlineData("4", "dan4")]
     [InlineData("5", "eve5")]
+    [InlineData("abc", "x")]
     public void AWrongPasswordAnExpiredOrASuspendedBadgeIsRefused(string badge, string password)
     {
         Site.Configure();

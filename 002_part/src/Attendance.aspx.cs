@@ -14,7 +14,7 @@ using System.Globalization;
 
 public partial class aspx_Attendance : System.Web.UI.Page
 {
-    private static Boolean isNoRow;
+    private Boolean isNoRow;
 
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -25,7 +25,7 @@ public partial class aspx_Attendance : System.Web.UI.Page
         ddlPeriod.Visible = Session["DateFormat"] == null || Session["DateNow"] == null || Session["DataVer"] == null;
         ddlDate.Visible = !ddlPeriod.Visible;
 
-        if (!IsPostBack || Session["Culture"] != null || ((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue != Session["Culture"].ToString())
+        if (!IsPostBack || Session["Culture"] != null || ((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue != Convert.ToString(Session["Culture"]))
         {
             new Authentication().AuthenticateRequest();
 
@@ -858,15 +858,17 @@ public partial class aspx_Attendance : System.Web.UI.Page
                     }
                 }
             }
-
-            if (myConnection != null)
-            {
-                myConnection.Close();
-            }
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (myConnection != null)
+            {
+                myConnection.Close();
+            }
         }
     }
 
@@ -1186,15 +1188,17 @@ public partial class aspx_Attendance : System.Web.UI.Page
                     gvr.Cells[8].Font.Bold = (Boolean)dr["Done_c"];
                 }
             }
-
-            if (myConnection != null)
-            {
-                myConnection.Close();
-            }
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (myConnection != null)
+            {
+                myConnection.Close();
+            }
         }
     }
 
@@ -1300,6 +1304,8 @@ public partial class aspx_Attendance : System.Web.UI.Page
         try
         {
             i = Convert.ToInt32(txtRowCount.Text.ToString());
+            // A page size below 1 is refused here, as .NET's GridView refuses it and Mono's does not.
+            if (i < 1) throw new ArgumentOutOfRangeException("PageSize");
             GridView1.PageSize = i;
             GridView1.PageIndex = 0;
 
@@ -1315,6 +1321,7 @@ public partial class aspx_Attendance : System.Web.UI.Page
         }
         catch
         {
+            i = GridView1.PageSize;
         }
         txtRowCount.Text = i.ToString();
     }
@@ -1343,15 +1350,17 @@ public partial class aspx_Attendance : System.Web.UI.Page
             {
                 clkid = Convert.ToInt16(ds.Tables["clkdata"].Rows[0]["ClkID"].ToString());
             }
-
-            if (cn != null)
-            {
-                cn.Close();
-            }
         }
         catch (OleDbException ole)
         {
             ltrException.Text = ole.Message;
+        }
+        finally
+        {
+            if (cn != null)
+            {
+                cn.Close();
+            }
         }
 
         return clkid;
@@ -1631,15 +1640,17 @@ public partial class aspx_Attendance : System.Web.UI.Page
                     Session["DateFormat"] = "dd/MM/yyyy";
                     break;
             }
-
-            if (myConnection != null)
-            {
-                myConnection.Close();
-            }
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (myConnection != null)
+            {
+                myConnection.Close();
+            }
         }
     }
 
@@ -1714,15 +1725,17 @@ public partial class aspx_Attendance : System.Web.UI.Page
             cmd.Parameters.AddWithValue("Remark", r);
             cmd.Parameters.AddWithValue("ShiftNo", s);
             cmd.ExecuteNonQuery();
-
-            if (myConnection != null)
-            {
-                myConnection.Close();
-            }
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (myConnection != null)
+            {
+                myConnection.Close();
+            }
         }
 
         Bind_Attendance();
@@ -1770,15 +1783,17 @@ public partial class aspx_Attendance : System.Web.UI.Page
             myCommand = new OleDbDataAdapter(strSQL, myConnection);
             myCommand.Fill(dtSys);
             result = dtSys.Rows[0]["Language"].ToString().Trim();
-
-            if (myConnection != null)
-            {
-                myConnection.Close();
-            }
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (myConnection != null)
+            {
+                myConnection.Close();
+            }
         }
         return result;
     }

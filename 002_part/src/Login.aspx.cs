@@ -138,12 +138,14 @@ public partial class aspx_Login : System.Web.UI.Page
             }
 
             #endregion "Get Data"
-
-            if (conn != null) ((OleDbConnection)conn).Close();
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (conn != null) ((OleDbConnection)conn).Close();
         }
     }
 
@@ -320,12 +322,18 @@ public partial class aspx_Login : System.Web.UI.Page
             }
 
             #endregion "Get Data"
-
-            if (conn != null) ((OleDbConnection)conn).Close();
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+        {
+            // A user ID that is not a badge number logs no one in.
+        }
+        finally
+        {
+            if (conn != null) ((OleDbConnection)conn).Close();
         }
 
         if (isAuthenticated)
@@ -413,12 +421,14 @@ public partial class aspx_Login : System.Web.UI.Page
             theLanguage = theTable.Rows[0]["Language"].ToString().Trim();
 
             #endregion "Get Data"
-
-            if (conn != null) ((OleDbConnection)conn).Close();
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (conn != null) ((OleDbConnection)conn).Close();
         }
 
         return theLanguage;

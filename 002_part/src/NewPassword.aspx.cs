@@ -81,11 +81,11 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 			oleDbCommand.ExecuteNonQuery();
 
 			Response.Redirect("~\\aspx\\Attendance.aspx");
-
-			if (oleDbConnection != null)
-				oleDbConnection.Close();
 		} catch (OleDbException odbe) {
 			ltrException.Text = odbe.Message;
+		} finally {
+			if (oleDbConnection != null)
+				oleDbConnection.Close();
 		}
 	}
 	protected void btnCancel_Click(object sender, EventArgs e) {
@@ -127,11 +127,11 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 			oleDbDataAdapter = new OleDbDataAdapter(strSelect, oleDbConnection);
 			oleDbDataAdapter.Fill(dtable);
 			language = dtable.Rows[0]["Language"].ToString().Trim();
-
-			if (oleDbConnection != null)
-				oleDbConnection.Close();
 		} catch (OleDbException odbe) {
 			ltrException.Text = odbe.Message;
+		} finally {
+			if (oleDbConnection != null)
+				oleDbConnection.Close();
 		}
 
 		return language;

@@ -24,7 +24,7 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
 
     #endregion "Property"
 
-    static bool isNoRow;
+    bool isNoRow;
 
     #region "Event"
 
@@ -198,12 +198,14 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
             GridView1.DataBind();
 
             #endregion "Get Data"
-
-            if (conn != null) ((OleDbConnection)conn).Close();
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (conn != null) ((OleDbConnection)conn).Close();
         }
     }
 
@@ -312,6 +314,8 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
         try
         {
             record = Convert.ToInt32(txtRowCount.Text.ToString());
+            // A page size below 1 is refused here, as .NET's GridView refuses it and Mono's does not.
+            if (record < 1) throw new ArgumentOutOfRangeException("PageSize");
             GridView1.PageSize = record;
             GridView1.PageIndex = 0;
             Bind_User();
@@ -326,6 +330,7 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
         }
         catch
         {
+            record = GridView1.PageSize;
         }
         txtRowCount.Text = record.ToString();
     }
@@ -389,12 +394,14 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
             theLanguage = theTable.Rows[0]["Language"].ToString().Trim();
 
             #endregion "Get Data"
-
-            if (conn != null) ((OleDbConnection)conn).Close();
         }
         catch (OleDbException ex)
         {
             ltrException.Text = ex.Message;
+        }
+        finally
+        {
+            if (conn != null) ((OleDbConnection)conn).Close();
         }
 
         return theLanguage;

@@ -14,10 +14,9 @@ using System.Drawing.Drawing2D;
 public partial class aspx_AuditList : System.Web.UI.Page
 {
     /// <summary>
-    /// This field is static, so it is shared by all requests and sessions and holds the result of
-    /// the most recent bind.
+    /// Holds the result of this request's bind.
     /// </summary>
-    private static bool isNoRow = false;
+    private bool isNoRow = false;
 
     protected Literal ltrSelectAudit;
     protected Label lblRowCount;
@@ -207,6 +206,7 @@ public partial class aspx_AuditList : System.Web.UI.Page
                 {
                     // Adding one day makes the To date cover the whole selected day.
                     txt_to = DateTime.Parse(txtTo.Text, new CultureInfo(dateformat)).AddDays(1);
+                    conditions = conditions + (conditions.Equals(String.Empty) ? " WHERE " : " AND ") + "a.DateTime<=?";
                 }
             }
             catch(Exception)
@@ -227,17 +227,21 @@ public partial class aspx_AuditList : System.Web.UI.Page
 
             // OLE DB binds "?" markers by position, so parameters must be added in the same order
             // as their conditions were appended above.
-            if (clkid > 0)
+            if (!txtClkID.Text.Trim().Equals(String.Empty))
             {
                 adapter.SelectCommand.Parameters.AddWithValue("ClkID", clkid);
             }
-            if (badgeno > 0)
+            if (!txtUserID.Text.Trim().Equals(String.Empty))
             {
                 adapter.SelectCommand.Parameters.AddWithValue("BadgeNo", badgeno);
             }
             if (!txt_from.Equals(DateTime.MinValue))
             {
                 adapter.SelectCommand.Parameters.AddWithValue("DateTime", txt_from);
+            }
+            if (!txt_to.Equals(DateTime.MinValue))
+            {
+                adapter.SelectCommand.Parameters.AddWithValue("DateTime", txt_to);
             }
 
             adapter.Fill(ds, "audit");
@@ -289,11 +293,11 @@ public partial class aspx_AuditList : System.Web.UI.Page
             // The dataset is kept in session so the sort handler can reach the last result.
             Session["DataSet"] = ds;
             dv = ds.Tables["audit"].DefaultView;
-            // The To date is applied here, on the filled rows, not in the SQL WHERE clause. It was
-            // moved forward one day, so a To date of 05/03 keeps rows up to and including 06/03
-            // 00:00:00.
+            // The To date is applied in the SQL WHERE clause, so the numbering and the last page
+            // count only the rows it keeps; the view keeps the same rows. It was moved forward one
+            // day, so a To date of 05/03 keeps rows up to and including 06/03 00:00:00.
             if (!txt_to.Equals(DateTime.MinValue)) dv.RowFilter = string.Format(CultureInfo.InvariantCulture.DateTimeFormat, "DateTime <= #{0}#", txt_to);
-            // If the To filter removes every row, a blank row is added for the same reason.
+            // If the view keeps no row, a blank row is added for the same reason.
             if (dv.Count.Equals(0))
             {
                 dv.AddNew();
@@ -303,15 +307,17 @@ public partial class aspx_AuditList : System.Web.UI.Page
             ((BoundField)GridView1.Columns[8]).DataFormatString = "{0:" + Session["DateFormat"].ToString() + "}";
             GridView1.DataSource = dv;
             GridView1.DataBind();
-
-            if (conn != null)
-            {
-                conn.Close();
-            }
         }
         catch (OleDbException oleDbException)
         {
             ltrException.Text = oleDbException.Message;
+        }
+        finally
+        {
+            if (conn != null)
+            {
+                conn.Close();
+            }
         }
 
     }
@@ -406,6 +412,8 @@ public partial class aspx_AuditList : System.Web.UI.Page
         try
         {
             iRow = Convert.ToInt32(txtRowCount.Text.ToString());
+            // A page size below 1 is refused here, as .NET's GridView refuses it and Mono's does not.
+            if (iRow < 1) throw new ArgumentOutOfRangeException("PageSize");
 
             GridView1.PageSize = iRow;
             GridView1.PageIndex = 0;
@@ -425,7 +433,7 @@ public partial class aspx_AuditList : System.Web.UI.Page
         }
         catch
         {
-            
+            iRow = GridView1.PageSize;
         }
         // If the input was invalid, the box is restored to the page size that is still in effect.
         txtRowCount.Text = iRow.ToString();

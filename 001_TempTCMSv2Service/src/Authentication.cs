@@ -227,13 +227,13 @@ public class Authentication
                 switch (iter)
                 {
                     case 2:
-                        muData = muData + email.Replace("%", "%25").Replace(MellatroEncoder.Separatore(), "%7C") + MellatroEncoder.Separatore();
+                        muData = muData + EscapeField(email) + MellatroEncoder.Separatore();
                         break;
                     case 4:
-                        muData = muData + question.Replace("%", "%25").Replace(MellatroEncoder.Separatore(), "%7C") + MellatroEncoder.Separatore();
+                        muData = muData + EscapeField(question) + MellatroEncoder.Separatore();
                         break;
                     case 5:
-                        muData = muData + answer.Replace("%", "%25").Replace(MellatroEncoder.Separatore(), "%7C") + MellatroEncoder.Separatore();
+                        muData = muData + EscapeField(answer) + MellatroEncoder.Separatore();
                         break;
                     default:
                         muData = muData + UserInfos[iter] + MellatroEncoder.Separatore();
@@ -247,6 +247,15 @@ public class Authentication
 
             HttpContext.Current.Response.Cookies.Add(new Authentication().AuthenticateCookie(muData, myData));
         }
+    }
+
+    /// <summary>
+    /// Escapes '%' and the separator in a ticket field; AuthenticateRequest unescapes it with
+    /// Uri.UnescapeDataString.
+    /// </summary>
+    private static string EscapeField(string value)
+    {
+        return value.Replace("%", "%25").Replace(MellatroEncoder.Separatore(), "%7C");
     }
 
     public void AuthenticateSignOut()

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="aspx_AuditList" CodeBehind="aspx_AuditList.aspx.cs" %>
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="aspx_AuditList" CodeBehind="AuditList.aspx.cs" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <h3><asp:Literal ID="ltrSelectAudit" runat="server" Text="Terminal audit log" /></h3>
     <table id="tblMain" runat="server" style="direction:ltr;">

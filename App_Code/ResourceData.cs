@@ -223,70 +223,49 @@ public class ResourceData
     /// empty are filled from the current file, so each public writer changes only its own field
     /// and keeps the rest.
     /// </summary>
-    private static bool Write(string e,  string timeout, string datastring, string discardfile)
+    private static bool Write(string signature, string timeout, string datastring, string discardfile)
     {
-        string connect = string.Empty;
         string name = string.Empty;
+        // A signature containing a backtick is stored under the second attribute instead of
+        // the first, and the first is then reloaded from the file.
+        if ((signature.Contains("`")))
         {
-            string argstr = e;
-            // A signature containing a backtick is stored under the second attribute instead of
-            // the first, and the first is then reloaded from the file.
-            if ((argstr.Contains("`")))
-            {
-                name = e;
-                e = string.Empty;
-            }
+            name = signature;
+            signature = string.Empty;
         }
-        if ((e.Equals(string.Empty)))
+        if ((signature.Equals(string.Empty)))
         {
             if ((name.Equals(string.Empty)))
             {
                 name = ReadSignature("zenrovio");
             }
         }
-        if ((e.Equals(string.Empty)))
+        if ((signature.Equals(string.Empty)))
         {
-            e = ReadSignature("calriria");
+            signature = ReadSignature("calriria");
         }
-        connect = e;
-        {
-            string argstr1 = connect;
-            e = ReverseString(argstr1, "calriria");
-        }
+        signature = ReverseString(signature, "calriria");
         if ((timeout.Equals(string.Empty)))
         {
             timeout = ReadTimeout();
         }
-        connect = timeout;
-        {
-            string argstr2 = connect;
-            timeout = ReverseString(argstr2, "calriria");
-        }
+        timeout = ReverseString(timeout, "calriria");
         if ((!datastring.Equals(string.Empty)))
         {
-            connect = datastring;
-            {
-                string argstr3 = connect;
-                datastring = ReverseString(argstr3, "calriria");
-            }
+            datastring = ReverseString(datastring, "calriria");
         }
         // Existing entries must be read before the writer opens the file, because XmlTextWriter
         // truncates it on creation.
-        string[] strData = new string[100];
-        strData = ReadDataString(string.Empty);
+        string[] strData = ReadDataString(string.Empty);
         var writer = new XmlTextWriter(myFile, null);
         writer.Formatting = Formatting.Indented;
         writer.WriteStartDocument();
         writer.WriteStartElement("settings");
-        WriteEntry(writer, "calriria", e);
+        WriteEntry(writer, "calriria", signature);
         if ((!name.Equals(string.Empty)))
         {
-            connect = name;
-            {
-                string argstr4 = connect;
-                name = ReverseString(argstr4, "calriria");
-                WriteEntry(writer, "zenrovio", name);
-            }
+            name = ReverseString(name, "calriria");
+            WriteEntry(writer, "zenrovio", name);
         }
         WriteEntry(writer, "timeout", timeout);
         // Kept entries are renumbered file1..fileN in read order, so removing one shifts the names
@@ -301,14 +280,13 @@ public class ResourceData
                 if ((strData[i].Contains("file")))
                 {
                     i++;
-                    string argstr5 = strData[i];
-                    string[] strstrvalue = argstr5.Split('|');
+                    string[] fields = strData[i].Split('|');
                     // Any entry whose first '|' field equals discardfile is dropped, so duplicates
                     // with that first field all go.
                     if ((!discardfile.Equals(string.Empty)))
                     {
 
-                        if ((discardfile.Equals(strstrvalue[0])))
+                        if ((discardfile.Equals(fields[0])))
                         {
                             continue;
                         }
@@ -347,16 +325,13 @@ public class ResourceData
     {
         var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
         ConnectionStringSettings connection = null;
+        for (int i = 0; i <= config.ConnectionStrings.ConnectionStrings.Count - 1; i++)
         {
-            var withBlock = config.ConnectionStrings;
-            for (int i = 0; i <= withBlock.ConnectionStrings.Count - 1; i++)
-            {
 
-                connection = withBlock.ConnectionStrings[i];
-                if (connection.Name == name || (name == string.Empty && connection.ProviderName == string.Empty))
-                {
-                    return connection.ConnectionString;
-                }
+            connection = config.ConnectionStrings.ConnectionStrings[i];
+            if (connection.Name == name || (name == string.Empty && connection.ProviderName == string.Empty))
+            {
+                return connection.ConnectionString;
             }
         }
         return string.Empty;
@@ -462,7 +437,7 @@ public class ResourceData
                         mDataAdapter.SelectCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]).Replace("[]", "`"), param[i, 1]);
                 }
 
-                int r = mDataAdapter.Fill(ds, table);
+                mDataAdapter.Fill(ds, table);
 
                 return true;
             }
@@ -492,7 +467,7 @@ public class ResourceData
                         sDataAdapter.SelectCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]), param[i, 1]);
                 }
 
-                int r = sDataAdapter.Fill(ds, table);
+                sDataAdapter.Fill(ds, table);
 
                 return true;
             }
@@ -527,7 +502,7 @@ public class ResourceData
                     if ((param[i, 0] != null))
                         mCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]).Replace("[]", "`"), param[i, 1]);
                 }
-                int r = mCommand.ExecuteNonQuery();
+                mCommand.ExecuteNonQuery();
 
                 return true;
             }
@@ -555,7 +530,7 @@ public class ResourceData
                     if ((param[i, 0] != null))
                         sCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]), param[i, 1]);
                 }
-                int r = sCommand.ExecuteNonQuery();
+                sCommand.ExecuteNonQuery();
 
                 return true;
             }
@@ -731,7 +706,7 @@ public class ResourceData
                         if ((param[i, 0] != null))
                             mCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]).Replace("[]", "`"), param[i, 1]);
                     }
-                    int r = mCommand.ExecuteNonQuery();
+                    mCommand.ExecuteNonQuery();
                     return true;
                 }
             }
@@ -753,7 +728,7 @@ public class ResourceData
                         if ((param[i, 0] != null))
                             sCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]), param[i, 1]);
                     }
-                    int r = sCommand.ExecuteNonQuery();
+                    sCommand.ExecuteNonQuery();
                     return true;
                 }
             }
@@ -772,9 +747,8 @@ public class ResourceData
     /// </summary>
     public static bool UpdateChanges(string column, string oldValue, string newValue)
     {
-        string myString = string.Empty;
-        object[,] parameter = null;
-        parameter = new object[3, 2];
+        string query = string.Empty;
+        object[,] parameter = new object[3, 2];
         // Parameter names omit the prefix; the statements refer to them as @new, @old and @user.
         parameter[0, 0] = "new";
         parameter[0, 1] = newValue;
@@ -782,50 +756,43 @@ public class ResourceData
         parameter[1, 1] = oldValue;
         parameter[2, 0] = "user";
         parameter[2, 1] = Authentication.UserName;
+        if (column == "u.userName" || column == "user" || column == "username")
         {
-            string argexpression = column;
-            if (argexpression == "u.userName" || argexpression == "user" || argexpression == "username")
-            {
-                myString = "update user u set " + column + " = @new where " + column + " = @old";
-            }
-            else if (argexpression == "UserName")
-            {
-                myString = "update user set `username` = @new where `username` = @old";
-            }
-            else if (argexpression == "password")
-            {
-                myString = "update user set `password` = @new where `password` = @old and `username` = @user";
-            }
-            else
-            {
-                return false;
-            }
+            query = "update user u set " + column + " = @new where " + column + " = @old";
         }
-        if ((ExecuteNonQuery(myString, parameter)))
-            return true;
-        return false;
+        else if (column == "UserName")
+        {
+            query = "update user set `username` = @new where `username` = @old";
+        }
+        else if (column == "password")
+        {
+            query = "update user set `password` = @new where `password` = @old and `username` = @user";
+        }
+        else
+        {
+            return false;
+        }
+        return ExecuteNonQuery(query, parameter);
     }
     /// <summary>
     /// Applies a character-wise XOR against a key stretched or cut to the text's length. Because +
     /// binds tighter than ^, each char becomes c ^ (k + 96) ^ 105. Empty input comes back
     /// unchanged.
     /// </summary>
-    internal static string ReverseString(string word, string key)
+    internal static string ReverseString(string text, string key)
     {
-        string text = word;
         if (text.Length == 0) return text;
         // A key longer than the text is cut to the text's length.
         if (key.Length > text.Length) key = key.Substring(0, text.Length);
         // A shorter key is repeated until it covers the text. The key never depends on the text,
         // so a second call with the same key gives the text back.
         while (text.Length > key.Length) key = key + key;
-        char[] chrArray1 = text.ToCharArray();
+        char[] chars = text.ToCharArray();
         // ASCII encoding turns any non-ASCII key char into '?', so only ASCII keys keep one byte
         // per char.
-        byte[] chrArray2 = Encoding.ASCII.GetBytes(key);
+        byte[] keyBytes = Encoding.ASCII.GetBytes(key);
         for (int index = 0; index < text.Length; ++index)
-            chrArray1[index] = (char)((int)chrArray1[index] ^ (int)chrArray2[index] + 96 ^ 105);
-        text = new string(chrArray1);
-        return text;
+            chars[index] = (char)(chars[index] ^ keyBytes[index] + 96 ^ 105);
+        return new string(chars);
     }
 }

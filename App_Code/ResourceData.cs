@@ -56,7 +56,7 @@ public class ResourceData
         int i;
 
 
-        if ((!string.IsNullOrEmpty(ResourceData.connect)))
+        if (!string.IsNullOrEmpty(ResourceData.connect))
         {
             // The override must hold at least six '|' fields. Fields 1 to 5 are type, server,
             // database, user and password, and field 0 is ignored.
@@ -77,23 +77,23 @@ public class ResourceData
                 strValue = File.ReadAllText(myFile).Split('|');
                 for (i = 0; i <= strValue.Length - 1; i++)
                 {
-                    if ((strValue[i].Contains("calriria")))
+                    if (strValue[i].Contains("calriria"))
                     {
                         type = strValue[i].Substring(9);
                     }
-                    else if ((strValue[i].Contains("server=")))
+                    else if (strValue[i].Contains("server="))
                     {
                         server = strValue[i].Substring(7);
                     }
-                    else if ((strValue[i].Contains("vermazenrovio")))
+                    else if (strValue[i].Contains("vermazenrovio"))
                     {
                         database = strValue[i].Substring(8);
                     }
-                    else if ((strValue[i].Contains("zenrovioverma")))
+                    else if (strValue[i].Contains("zenrovioverma"))
                     {
                         uid = strValue[i].Substring(7);
                     }
-                    else if ((strValue[i].Contains("calriria")))
+                    else if (strValue[i].Contains("calriria"))
                     {
                         pass = strValue[i].Substring(9);
                     }
@@ -110,17 +110,17 @@ public class ResourceData
     public static string ReadSignature(string startstring)
     {
         string Data = string.Empty;
-        if ((File.Exists(myFile)))
+        if (File.Exists(myFile))
         {
             var cFile = XmlReader.Create(myFile);
-            while ((cFile.Read()))
+            while (cFile.Read())
             {
-                if ((cFile.NodeType.Equals(XmlNodeType.Element)))
+                if (cFile.NodeType.Equals(XmlNodeType.Element))
                 {
-                    if ((cFile.Name.Contains(startstring)))
+                    if (cFile.Name.Contains(startstring))
                     {
                         cFile.MoveToAttribute(cFile.Name);
-                        if ((cFile.Value.Equals(string.Empty)))
+                        if (cFile.Value.Equals(string.Empty))
                         {
                             break;
                         }
@@ -145,17 +145,17 @@ public class ResourceData
     public static string ReadTimeout()
     {
         string Data = "1";
-        if ((File.Exists(myFile)))
+        if (File.Exists(myFile))
         {
             var cFile = XmlReader.Create(myFile);
-            while ((cFile.Read()))
+            while (cFile.Read())
             {
-                if ((cFile.NodeType.Equals(XmlNodeType.Element)))
+                if (cFile.NodeType.Equals(XmlNodeType.Element))
                 {
-                    if ((cFile.Name.Contains("timeout")))
+                    if (cFile.Name.Contains("timeout"))
                     {
                         cFile.MoveToAttribute(cFile.Name);
-                        if ((cFile.Value.Equals(string.Empty)))
+                        if (cFile.Value.Equals(string.Empty))
                         {
                             break;
                         }
@@ -182,20 +182,20 @@ public class ResourceData
     {
         string[] Data = new string[100];
         int n = 0;
-        if ((File.Exists(myFile)))
+        if (File.Exists(myFile))
         {
             var cFile = XmlReader.Create(myFile);
-            while ((cFile.Read()))
+            while (cFile.Read())
             {
-                if ((cFile.NodeType.Equals(XmlNodeType.Element)))
+                if (cFile.NodeType.Equals(XmlNodeType.Element))
                 {
-                    if ((name.Equals(string.Empty) || name.Equals(cFile.Name)))
+                    if (name.Equals(string.Empty) || name.Equals(cFile.Name))
                     {
-                        if ((cFile.Name.Contains("file")))
+                        if (cFile.Name.Contains("file"))
                         {
                             Data[n] = cFile.Name;
                             cFile.MoveToAttribute(cFile.Name);
-                            if ((!cFile.Value.Equals(string.Empty)))
+                            if (!cFile.Value.Equals(string.Empty))
                             {
                                 n++;
                                 Data[n++] = ReverseString(cFile.Value, "calriria");
@@ -228,29 +228,29 @@ public class ResourceData
         string name = string.Empty;
         // A signature containing a backtick is stored under the second attribute instead of
         // the first, and the first is then reloaded from the file.
-        if ((signature.Contains("`")))
+        if (signature.Contains("`"))
         {
             name = signature;
             signature = string.Empty;
         }
-        if ((signature.Equals(string.Empty)))
+        if (signature.Equals(string.Empty))
         {
-            if ((name.Equals(string.Empty)))
+            if (name.Equals(string.Empty))
             {
                 name = ReadSignature("zenrovio");
             }
         }
-        if ((signature.Equals(string.Empty)))
+        if (signature.Equals(string.Empty))
         {
             signature = ReadSignature("calriria");
         }
         signature = ReverseString(signature, "calriria");
-        if ((timeout.Equals(string.Empty)))
+        if (timeout.Equals(string.Empty))
         {
             timeout = ReadTimeout();
         }
         timeout = ReverseString(timeout, "calriria");
-        if ((!datastring.Equals(string.Empty)))
+        if (!datastring.Equals(string.Empty))
         {
             datastring = ReverseString(datastring, "calriria");
         }
@@ -262,7 +262,7 @@ public class ResourceData
         writer.WriteStartDocument();
         writer.WriteStartElement("settings");
         WriteEntry(writer, "calriria", signature);
-        if ((!name.Equals(string.Empty)))
+        if (!name.Equals(string.Empty))
         {
             name = ReverseString(name, "calriria");
             WriteEntry(writer, "zenrovio", name);
@@ -271,22 +271,22 @@ public class ResourceData
         // Kept entries are renumbered file1..fileN in read order, so removing one shifts the names
         // of those after it.
         int t = 0;
-        if ((!(strData[0] == null)))
+        if (!(strData[0] == null))
         {
             // ReadDataString returns name/value pairs in consecutive slots, ending at the first
             // null. The extra i++ steps from a name onto its value.
             for (int i = 0; i <= strData.Length - 1 && !(strData[i] == null); i++)
             {
-                if ((strData[i].Contains("file")))
+                if (strData[i].Contains("file"))
                 {
                     i++;
                     string[] fields = strData[i].Split('|');
                     // Any entry whose first '|' field equals discardfile is dropped, so duplicates
                     // with that first field all go.
-                    if ((!discardfile.Equals(string.Empty)))
+                    if (!discardfile.Equals(string.Empty))
                     {
 
-                        if ((discardfile.Equals(fields[0])))
+                        if (discardfile.Equals(fields[0]))
                         {
                             continue;
                         }
@@ -299,7 +299,7 @@ public class ResourceData
             }
         }
         // A new entry always goes last with the next free number.
-        if ((!datastring.Equals(string.Empty)))
+        if (!datastring.Equals(string.Empty))
         {
             t++;
             WriteEntry(writer, "file" + Convert.ToString(t), datastring);
@@ -362,28 +362,28 @@ public class ResourceData
     /// </summary>
     public static string FilterUser(string table, string tbl)
     {
-        if ((!table.Equals(string.Empty)))
+        if (!table.Equals(string.Empty))
         {
             // The dot is added only for a non-empty table, so an empty table gives bare column
             // names.
             table = table + ".";
         }
         string strfilter = string.Empty;
-        if ((!Authorisation.Branch.Equals(string.Empty)))
+        if (!Authorisation.Branch.Equals(string.Empty))
         {
             if ((tbl.Equals(string.Empty)) || tbl.ToLower().Equals("user"))
             {
                 strfilter = strfilter + " " + table + "branch=" + Authorisation.Branch + " ";
             }
         }
-        if ((!Authorisation.Department.Equals(string.Empty)))
+        if (!Authorisation.Department.Equals(string.Empty))
         {
             if ((tbl.Equals(string.Empty)) || tbl.ToLower().Equals("department"))
             {
                 strfilter = strfilter + " " + table + "department=" + Authorisation.Department + " ";
             }
         }
-        if ((!Authorisation.Section.Equals(string.Empty)))
+        if (!Authorisation.Section.Equals(string.Empty))
         {
             if ((tbl.Equals(string.Empty)) || tbl.ToLower().Equals("section"))
             {
@@ -417,7 +417,7 @@ public class ResourceData
         if (GetParam() == false)
             return false;
 
-        if ((type == "mysql"))
+        if (type == "mysql")
         {
             // pooling=false gives every call a fresh physical connection.
             conString = "server=" + server + ";user id=" + uid + ";password=" + pass + ";database=" + database + ";pooling=false";
@@ -433,7 +433,7 @@ public class ResourceData
                 // with a null name are skipped.
                 for (int i = 0; param != null && i < param.Length / 2; i++)
                 {
-                    if ((param[i, 0] != null))
+                    if (param[i, 0] != null)
                         mDataAdapter.SelectCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]).Replace("[]", "`"), param[i, 1]);
                 }
 
@@ -449,11 +449,11 @@ public class ResourceData
             {
                 // Only MySqlException is caught, so other exceptions propagate, but the
                 // connection is closed on every path.
-                if ((mConn != null))
+                if (mConn != null)
                     mConn.Close();
             }
         }
-        else if ((type == "mssql"))
+        else if (type == "mssql")
         {
             conString = "Data Source=" + server + ";Initial Catalog=" + database + ";User ID=" + uid + ";Password=" + pass;
             try
@@ -463,7 +463,7 @@ public class ResourceData
                 sDataAdapter = new SqlDataAdapter(query, sConn);
                 for (int i = 0; param != null && i < param.Length / 2; i++)
                 {
-                    if ((param[i, 0] != null))
+                    if (param[i, 0] != null)
                         sDataAdapter.SelectCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]), param[i, 1]);
                 }
 
@@ -477,7 +477,7 @@ public class ResourceData
             }
             finally
             {
-                if ((sConn != null))
+                if (sConn != null)
                     sConn.Close();
             }
         }
@@ -488,7 +488,7 @@ public class ResourceData
         if (GetParam() == false)
             return false;
 
-        if ((type == "mysql"))
+        if (type == "mysql")
         {
             conString = "server=" + server + ";user id=" + uid + ";password=" + pass + ";database=" + database + ";pooling=false";
             try
@@ -499,7 +499,7 @@ public class ResourceData
                 mCommand.CommandType = CommandType.Text;
                 for (int i = 0; param != null && i < param.Length / 2; i++)
                 {
-                    if ((param[i, 0] != null))
+                    if (param[i, 0] != null)
                         mCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]).Replace("[]", "`"), param[i, 1]);
                 }
                 mCommand.ExecuteNonQuery();
@@ -512,11 +512,11 @@ public class ResourceData
             }
             finally
             {
-                if ((mConn != null))
+                if (mConn != null)
                     mConn.Close();
             }
         }
-        else if ((type == "mssql"))
+        else if (type == "mssql")
         {
             conString = "Data Source=" + server + ";Initial Catalog=" + database + ";User ID=" + uid + ";Password=" + pass;
             try
@@ -527,7 +527,7 @@ public class ResourceData
                 sCommand.CommandType = CommandType.Text;
                 for (int i = 0; param != null && i < param.Length / 2; i++)
                 {
-                    if ((param[i, 0] != null))
+                    if (param[i, 0] != null)
                         sCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]), param[i, 1]);
                 }
                 sCommand.ExecuteNonQuery();
@@ -540,7 +540,7 @@ public class ResourceData
             }
             finally
             {
-                if ((sConn != null))
+                if (sConn != null)
                     sConn.Close();
             }
         }
@@ -551,7 +551,7 @@ public class ResourceData
         if (GetParam() == false)
             return false;
 
-        if ((type == "mysql"))
+        if (type == "mysql")
         {
             conString = "server=" + server + ";user id=" + uid + ";password=" + pass + ";database=" + database + ";pooling=false";
             try
@@ -562,7 +562,7 @@ public class ResourceData
                 mCommand.CommandType = CommandType.Text;
                 for (int i = 0; param != null && i < param.Length / 2; i++)
                 {
-                    if ((param[i, 0] != null))
+                    if (param[i, 0] != null)
                         mCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]).Replace("[]", "`"), param[i, 1]);
                 }
                 obj = mCommand.ExecuteScalar();
@@ -575,11 +575,11 @@ public class ResourceData
             }
             finally
             {
-                if ((mConn != null))
+                if (mConn != null)
                     mConn.Close();
             }
         }
-        else if ((type == "mssql"))
+        else if (type == "mssql")
         {
             conString = "Data Source=" + server + ";Initial Catalog=" + database + ";User ID=" + uid + ";Password=" + pass;
             try
@@ -590,7 +590,7 @@ public class ResourceData
                 sCommand.CommandType = CommandType.Text;
                 for (int i = 0; param != null && i < param.Length / 2; i++)
                 {
-                    if ((param[i, 0] != null))
+                    if (param[i, 0] != null)
                         sCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]), param[i, 1]);
                 }
                 obj = sCommand.ExecuteScalar();
@@ -603,7 +603,7 @@ public class ResourceData
             }
             finally
             {
-                if ((sConn != null))
+                if (sConn != null)
                     sConn.Close();
             }
         }
@@ -617,7 +617,7 @@ public class ResourceData
         if (GetParam() == false)
             return false;
 
-        if ((type == "mysql"))
+        if (type == "mysql")
         {
             conString = "server=" + server + ";user id=" + uid + ";password=" + pass + ";database=" + database + ";pooling=false";
             try
@@ -631,7 +631,7 @@ public class ResourceData
                 Exception = ex.ToString();
             }
         }
-        else if ((type == "mssql"))
+        else if (type == "mssql")
         {
             conString = "Data Source=" + server + ";Initial Catalog=" + database + ";User ID=" + uid + ";Password=" + pass;
             try
@@ -656,11 +656,11 @@ public class ResourceData
         if (GetParam() == false)
             return false;
 
-        if ((type == "mysql"))
+        if (type == "mysql")
         {
             try
             {
-                if ((mConn != null))
+                if (mConn != null)
                     mConn.Close();
                 return true;
             }
@@ -669,11 +669,11 @@ public class ResourceData
                 Exception = ex.ToString();
             }
         }
-        else if ((type == "mssql"))
+        else if (type == "mssql")
         {
             try
             {
-                if ((sConn != null))
+                if (sConn != null)
                     sConn.Close();
                 return true;
             }
@@ -693,17 +693,17 @@ public class ResourceData
         if (GetParam() == false)
             return false;
 
-        if ((type == "mysql"))
+        if (type == "mysql")
         {
             try
             {
-                if ((mConn != null))
+                if (mConn != null)
                 {
                     mCommand = new MySqlCommand(query.Replace("[]", "`"), mConn);
                     mCommand.CommandType = CommandType.Text;
                     for (int i = 0; param != null && i < param.Length / 2; i++)
                     {
-                        if ((param[i, 0] != null))
+                        if (param[i, 0] != null)
                             mCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]).Replace("[]", "`"), param[i, 1]);
                     }
                     mCommand.ExecuteNonQuery();
@@ -715,17 +715,17 @@ public class ResourceData
                 Exception = ex.ToString();
             }
         }
-        else if ((type == "mssql"))
+        else if (type == "mssql")
         {
             try
             {
-                if ((sConn != null))
+                if (sConn != null)
                 {
                     sCommand = new SqlCommand(query, sConn);
                     sCommand.CommandType = CommandType.Text;
                     for (int i = 0; param != null && i < param.Length / 2; i++)
                     {
-                        if ((param[i, 0] != null))
+                        if (param[i, 0] != null)
                             sCommand.Parameters.AddWithValue(Convert.ToString(param[i, 0]), param[i, 1]);
                     }
                     sCommand.ExecuteNonQuery();

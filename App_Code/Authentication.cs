@@ -123,22 +123,19 @@ public class Authentication
         int TicketVersion = 1;
         int TimeOutMinutes = 60;
 
-        // UserInfo is stored as the ticket name, so it must keep the '|'-separated field order
-        // that AuthenticateRequest reads back.
-        string Name = UserInfo;
         DateTime IssueDate = DateTime.Now;
         DateTime ExpireDate = DateTime.Now.AddMinutes(TimeOutMinutes);
         // The ticket is not persistent and expires 60 minutes after issue, for example issued
-        // 10:00, it expires 11:00.
+        // 10:00, it expires 11:00. UserInfo is stored as the ticket name, so it must keep the
+        // '|'-separated field order that AuthenticateRequest reads back.
         FormsAuthenticationTicket Ticket = new FormsAuthenticationTicket(
-            TicketVersion, Name, IssueDate, ExpireDate, false, UserRole, FormsAuthentication.FormsCookiePath);
+            TicketVersion, UserInfo, IssueDate, ExpireDate, false, UserRole, FormsAuthentication.FormsCookiePath);
 
         string encryptedTicket = FormsAuthentication.Encrypt(Ticket);
 
         // The cookie gets no expiry here, so it is a session cookie, and callers must add it to
         // the response themselves.
-        HttpCookie AuthenticationCookie = new HttpCookie(FormsAuthentication.FormsCookieName, encryptedTicket);
-        return AuthenticationCookie;
+        return new HttpCookie(FormsAuthentication.FormsCookieName, encryptedTicket);
 
     }
 
@@ -152,11 +149,11 @@ public class Authentication
                 if (HttpContext.Current.User.Identity is FormsIdentity)
                 {
                     FormsIdentity uIdentity = (FormsIdentity)HttpContext.Current.User.Identity;
-                    FormsAuthenticationTicket fogsTicket = uIdentity.Ticket;
+                    FormsAuthenticationTicket formsTicket = uIdentity.Ticket;
 
                     // Roles travel in the ticket's UserData as a '|'-separated list, for example
                     // "A|B" gives roles A and B.
-                    string[] Role = fogsTicket.UserData.Split('|');
+                    string[] Role = formsTicket.UserData.Split('|');
                     HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(uIdentity, Role);
 
                     // The identity name must hold at least seven '|'-separated fields, otherwise
@@ -182,29 +179,29 @@ public class Authentication
         if (HttpContext.Current.User.Identity is FormsIdentity)
         {
             FormsIdentity uIdentity = (FormsIdentity)HttpContext.Current.User.Identity;
-            FormsAuthenticationTicket fogsTicket = uIdentity.Ticket;
+            FormsAuthenticationTicket formsTicket = uIdentity.Ticket;
 
-            string muData = string.Empty;
-            string myData = string.Empty;
+            string ticketName = string.Empty;
+            string userRoles = string.Empty;
 
             // Rebuilds the ticket name with the fourth field emptied, so the next request reads
             // NeedPassword as false.
-            string[] UserInfos = fogsTicket.Name.Split('|');
+            string[] UserInfos = formsTicket.Name.Split('|');
             for (int iter = 0; iter < UserInfos.Length; iter++)
             {
-                muData = muData + (iter.Equals(3) ? string.Empty : UserInfos[iter]) + MellatroEncoder.Separatore();
+                ticketName = ticketName + (iter.Equals(3) ? string.Empty : UserInfos[iter]) + MellatroEncoder.Separatore();
             }
 
             // Drops the entry matching the Asterisco("Employee") value from the role list and
             // keeps every other role.
-            string[] userData = fogsTicket.UserData.Split('|');
+            string[] userData = formsTicket.UserData.Split('|');
             for (int iter = 0; iter < userData.Length; iter++)
             {
                 if (!userData[iter].Equals(MellatroEncoder.Asterisco("Employee")))
-                { myData = myData + userData[iter] + MellatroEncoder.Separatore(); }
+                { userRoles = userRoles + userData[iter] + MellatroEncoder.Separatore(); }
             }
 
-            HttpContext.Current.Response.Cookies.Add(new Authentication().AuthenticateCookie(muData, myData));
+            HttpContext.Current.Response.Cookies.Add(new Authentication().AuthenticateCookie(ticketName, userRoles));
         }
     }
 
@@ -213,39 +210,39 @@ public class Authentication
         if (HttpContext.Current.User.Identity is FormsIdentity)
         {
             FormsIdentity uIdentity = (FormsIdentity)HttpContext.Current.User.Identity;
-            FormsAuthenticationTicket fogsTicket = uIdentity.Ticket;
+            FormsAuthenticationTicket formsTicket = uIdentity.Ticket;
 
-            string muData = string.Empty;
-            string myData = string.Empty;
+            string ticketName = string.Empty;
+            string userRoles = string.Empty;
 
             // Only the email, question and answer positions are replaced, with '%' and the
             // separator escaped so the fields keep their places; every other field is copied
             // unchanged.
-            string[] UserInfos = fogsTicket.Name.Split('|');
+            string[] UserInfos = formsTicket.Name.Split('|');
             for (int iter = 0; iter < UserInfos.Length; iter++)
             {
                 switch (iter)
                 {
                     case 2:
-                        muData = muData + EscapeField(email) + MellatroEncoder.Separatore();
+                        ticketName = ticketName + EscapeField(email) + MellatroEncoder.Separatore();
                         break;
                     case 4:
-                        muData = muData + EscapeField(question) + MellatroEncoder.Separatore();
+                        ticketName = ticketName + EscapeField(question) + MellatroEncoder.Separatore();
                         break;
                     case 5:
-                        muData = muData + EscapeField(answer) + MellatroEncoder.Separatore();
+                        ticketName = ticketName + EscapeField(answer) + MellatroEncoder.Separatore();
                         break;
                     default:
-                        muData = muData + UserInfos[iter] + MellatroEncoder.Separatore();
+                        ticketName = ticketName + UserInfos[iter] + MellatroEncoder.Separatore();
                         break;
                 }
             }
 
             // Roles are carried over as they are, so a change of contact data never alters
             // authorisation.
-            myData = fogsTicket.UserData;
+            userRoles = formsTicket.UserData;
 
-            HttpContext.Current.Response.Cookies.Add(new Authentication().AuthenticateCookie(muData, myData));
+            HttpContext.Current.Response.Cookies.Add(new Authentication().AuthenticateCookie(ticketName, userRoles));
         }
     }
 

@@ -82,10 +82,9 @@ public class Authorisation
 
             // Clears the scope values so nothing from an earlier assignment this request remains
             // when no mapping entry matches.
-            string BBranch = string.Empty;
-            Section = BBranch;
-            Department = BBranch;
-            Branch = BBranch;
+            Section = string.Empty;
+            Department = string.Empty;
+            Branch = string.Empty;
 
             // Picks the last listed privilege the user holds, for example "A|B" with both roles
             // gives "B"; if none is held the final entry stays and fails the next check.
@@ -124,10 +123,9 @@ public class Authorisation
 
                         if (ResourceData.DataSet(dataSet, MellatroEncoder.Map(), whereClause, Keys))
                         {
-                            int myInt = dataSet.Tables[MellatroEncoder.Map()].Rows.Count;
                             // Only a single matching mapping row is used; none or several leave
                             // the filter empty.
-                            if (myInt.Equals(1))
+                            if (dataSet.Tables[MellatroEncoder.Map()].Rows.Count.Equals(1))
                             {
                                 if (!dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString().Equals(string.Empty))
                                 {
@@ -140,20 +138,19 @@ public class Authorisation
                         {
                             if (filter.Contains(Authentication.UserName))
                             {
-                                string[] newFilter = filter.Split('|');
+                                string[] fields = filter.Split('|');
                                 // Entries from index 2 on are "page,rights" pairs; the first whose
                                 // path maps to the current page sets Rights.
-                                for (int iter = 2; iter < newFilter.Length; iter++)
+                                for (int iter = 2; iter < fields.Length; iter++)
                                 {
-                                    string[] mynewFilter = newFilter[iter].Split(',');
-                                    int myInt = mynewFilter.Length;
+                                    string[] pageRights = fields[iter].Split(',');
                                     // Entries that do not split into exactly two parts are
                                     // ignored.
-                                    if (myInt.Equals(2))
+                                    if (pageRights.Length.Equals(2))
                                     {
-                                        if (HttpContext.Current.Server.MapPath(controls[0].Page.Request.Path).ToLower().Equals(HttpContext.Current.Server.MapPath(mynewFilter[0]).ToLower()))
+                                        if (HttpContext.Current.Server.MapPath(controls[0].Page.Request.Path).ToLower().Equals(HttpContext.Current.Server.MapPath(pageRights[0]).ToLower()))
                                         {
-                                            Rights = mynewFilter[1];
+                                            Rights = pageRights[1];
                                             break;
                                         }
                                     }
@@ -161,46 +158,45 @@ public class Authorisation
 
                                 if (!filter.Equals(string.Empty))
                                 {
-                                    string myBranch = string.Empty;
-                                    string offBranch = string.Empty;
+                                    string rest = string.Empty;
+                                    string scopeKey = string.Empty;
 
-                                    offBranch = MellatroEncoder.Ufficio();
+                                    scopeKey = MellatroEncoder.Ufficio();
                                     // Each scope value starts one character after its key,
                                     // skipping one separator character, and ends at the next
                                     // separator; a missing separator gives -1 and Substring
                                     // throws.
-                                    int myIndex = newFilter[1].IndexOf(offBranch);
-                                    if (myIndex > -1)
+                                    int keyIndex = fields[1].IndexOf(scopeKey);
+                                    if (keyIndex > -1)
                                     {
-                                        myBranch = newFilter[1].Substring(myIndex + offBranch.Length + 1);
-                                        int magIndex = myBranch.IndexOf(MellatroEncoder.Separatore());
-                                        Branch = newFilter[1].Substring(myIndex + offBranch.Length + 1, magIndex);
+                                        rest = fields[1].Substring(keyIndex + scopeKey.Length + 1);
+                                        int valueLength = rest.IndexOf(MellatroEncoder.Separatore());
+                                        Branch = fields[1].Substring(keyIndex + scopeKey.Length + 1, valueLength);
                                     }
 
-                                    offBranch = MellatroEncoder.Deffice();
-                                    myIndex = newFilter[1].IndexOf(offBranch);
-                                    if (myIndex > -1)
+                                    scopeKey = MellatroEncoder.Deffice();
+                                    keyIndex = fields[1].IndexOf(scopeKey);
+                                    if (keyIndex > -1)
                                     {
-                                        myBranch = newFilter[1].Substring(myIndex + offBranch.Length + 1);
-                                        int magIndex = myBranch.IndexOf(MellatroEncoder.Separatore());
-                                        Department = newFilter[1].Substring(myIndex + offBranch.Length + 1, magIndex);
+                                        rest = fields[1].Substring(keyIndex + scopeKey.Length + 1);
+                                        int valueLength = rest.IndexOf(MellatroEncoder.Separatore());
+                                        Department = fields[1].Substring(keyIndex + scopeKey.Length + 1, valueLength);
                                     }
 
-                                    offBranch = MellatroEncoder.Sjuflke();
-                                    myIndex = newFilter[1].IndexOf(offBranch);
-                                    if (myIndex > -1)
+                                    scopeKey = MellatroEncoder.Sjuflke();
+                                    keyIndex = fields[1].IndexOf(scopeKey);
+                                    if (keyIndex > -1)
                                     {
-                                        myBranch = newFilter[1].Substring(myIndex + offBranch.Length + 1);
-                                        int magIndex = myBranch.IndexOf(MellatroEncoder.Separatore());
-                                        Section = newFilter[1].Substring(myIndex + offBranch.Length + 1, magIndex);
+                                        rest = fields[1].Substring(keyIndex + scopeKey.Length + 1);
+                                        int valueLength = rest.IndexOf(MellatroEncoder.Separatore());
+                                        Section = fields[1].Substring(keyIndex + scopeKey.Length + 1, valueLength);
                                     }
                                 }
                             }
                         }
 
                         // Signs out when the resulting rights value contains no separator.
-                        int myValue = Rights.IndexOf(MellatroEncoder.Separatore());
-                        if (myValue.Equals(-1))
+                        if (Rights.IndexOf(MellatroEncoder.Separatore()).Equals(-1))
                         {
                             new Authentication().AuthenticateSignOut();
                         }
@@ -237,7 +233,7 @@ public class Authorisation
                 {
                     if (control.ID.Equals(MellatroEncoder.Reserve()))
                     {
-                        ((HtmlTable)control).Visible = false;
+                        control.Visible = false;
                         // A hidden reserved table skips the type checks below.
                         continue;
                     }
@@ -246,7 +242,7 @@ public class Authorisation
 
             if (control is ImageButton)
             {
-                ((ImageButton)control).Visible = false;
+                control.Visible = false;
             }
             else if (control is TextBox)
             {
@@ -265,7 +261,7 @@ public class Authorisation
                     {
                         // Only template columns with empty header text are hidden; titled ones
                         // stay visible.
-                        if (((TemplateField)gridView.Columns[iter]).HeaderText.Equals(string.Empty))
+                        if (gridView.Columns[iter].HeaderText.Equals(string.Empty))
                         {
                             gridView.Columns[iter].Visible = false;
                         }
@@ -288,7 +284,7 @@ public class Authorisation
             }
             else if (control is LinkButton)
             {
-                ((LinkButton)control).Visible = false;
+                control.Visible = false;
             }
         }
     }
@@ -310,8 +306,7 @@ public class Authorisation
 
         if (ResourceData.DataSet(dataSet, MellatroEncoder.Map(), whereClause, Keys))
         {
-            int myInt = dataSet.Tables[MellatroEncoder.Map()].Rows.Count;
-            if (myInt.Equals(1))
+            if (dataSet.Tables[MellatroEncoder.Map()].Rows.Count.Equals(1))
             {
                 if (!dataSet.Tables[MellatroEncoder.Map()].Rows[0][MellatroEncoder.Info()].ToString().Equals(string.Empty))
                 {
@@ -331,24 +326,24 @@ public class Authorisation
     }
 
     /// <summary>
-    /// Authorize treeview using username
+    /// Authorize treeview using the mapping filter
     /// </summary>
-    private void ServerUserHelper(TreeNodeCollection collection, string userName)
+    private void ServerUserHelper(TreeNodeCollection collection, string filter)
     {
-        int iterate = 0;
+        int position = 0;
         // Iterates backwards so RemoveAt does not shift nodes still to be visited.
         for (int iter = collection.Count - 1; iter > -1; iter--)
         {
             // A node stays if its value appears anywhere in the filter text, as a plain substring
             // match.
-            iterate = userName.IndexOf(collection[iter].Value);
-            if (iterate < 0)
+            position = filter.IndexOf(collection[iter].Value);
+            if (position < 0)
             {
                 collection.RemoveAt(iter);
             }
             else if (collection[iter].ChildNodes.Count > 0)
             {
-                ServerUserHelper(collection[iter].ChildNodes, userName);
+                ServerUserHelper(collection[iter].ChildNodes, filter);
             }
         }
     }
@@ -363,12 +358,12 @@ public class Authorisation
         {
             if (control.HasControls())
             {
-                new Authorisation().GridViewLinkButton1(control.Controls);
+                GridViewLinkButton1(control.Controls);
             }
             else if (control is LinkButton)
             {
                 // Reset header text for status and Activation
-                if (((LinkButton)control).ID != null)
+                if (control.ID != null)
                 {
                     ((LinkButton)control).Attributes.Add(MellatroEncoder.Hcmd(), MellatroEncoder.Activation());
                     ((LinkButton)control).Attributes.Add(MellatroEncoder.Cjer_Kwcn(), MellatroEncoder.Cjer_Ufdh____());
@@ -376,7 +371,7 @@ public class Authorisation
                     // Under Lock the link still gets its attributes but is hidden.
                     if (Authentication.Rights.Equals(MellatroEncoder.Lock()))
                     {
-                        ((LinkButton)control).Visible = false;
+                        control.Visible = false;
                     }
                 }
             }
@@ -397,8 +392,7 @@ public class Authorisation
 
             if (Authentication.Rights.Equals(MellatroEncoder.Read()))
             {
-                AttributeCollection rowAttributes = e.Row.Attributes;
-                rowAttributes[MellatroEncoder.Hcmd()] = rowAttributes[MellatroEncoder.Hcmd()] + MellatroEncoder.RushiSend();
+                e.Row.Attributes[MellatroEncoder.Hcmd()] += MellatroEncoder.RushiSend();
 
                 // Cell 0 is skipped; every other cell gets a handler built from the grid ID and
                 // row index.
@@ -410,8 +404,7 @@ public class Authorisation
                 return;
             }
 
-            AttributeCollection attributes = e.Row.Attributes;
-            attributes[MellatroEncoder.Hcmd()] = attributes[MellatroEncoder.Hcmd()] + MellatroEncoder.Reserve();
+            e.Row.Attributes[MellatroEncoder.Hcmd()] += MellatroEncoder.Reserve();
         }
     }
 
@@ -433,16 +426,14 @@ public class Authorisation
 
                 if (Authentication.Rights.Equals(MellatroEncoder.Read()))
                 {
-                    AttributeCollection rowAttributes = e.Row.Attributes;
-                    rowAttributes[MellatroEncoder.Hcmd()] = rowAttributes[MellatroEncoder.Hcmd()] + MellatroEncoder.RushiSend();
+                    e.Row.Attributes[MellatroEncoder.Hcmd()] += MellatroEncoder.RushiSend();
 
                     e.Row.Attributes[MellatroEncoder.Cjer_Kwcn()] = string.Concat(
                         MellatroEncoder.Frsp_Ngif_Tcn____(), e.Row.Cells[0].Text, MellatroEncoder.Cjer_Kgyr_Dlif_Md_());
                     return;
                 }
 
-                AttributeCollection attributes = e.Row.Attributes;
-                attributes[MellatroEncoder.Hcmd()] = attributes[MellatroEncoder.Hcmd()] + MellatroEncoder.Reserve();
+                e.Row.Attributes[MellatroEncoder.Hcmd()] += MellatroEncoder.Reserve();
             }
         }
     }

@@ -129,7 +129,7 @@ public partial class ResourceText
                 ContentPlaceHolder ctPlcHolder = (ContentPlaceHolder)((HtmlForm)control.Parent).FindControl("ContentHead");
                 if (ctPlcHolder != null)
                 {
-                    ContentPlaceHolderString((ctPlcHolder).Controls, culture);
+                    ContentPlaceHolderString(ctPlcHolder.Controls, culture);
                 }
             }
 
@@ -190,8 +190,7 @@ public partial class ResourceText
             // attributes, after their text has been translated.
             if (control is Label)
             {
-                Label myControl;
-                myControl = (Label)control;
+                Label myControl = (Label)control;
                 if (myControl.ID != null)
                 {
                     if (myControl.ID.StartsWith("Label-"))
@@ -203,8 +202,7 @@ public partial class ResourceText
             }
             if (control is LinkButton)
             {
-                LinkButton myControl;
-                myControl = (LinkButton)control;
+                LinkButton myControl = (LinkButton)control;
                 if (myControl.ID != null)
                 {
                     if (myControl.ID.StartsWith("Label-"))
@@ -233,7 +231,7 @@ public partial class ResourceText
                 // A null result is turned into an exception so the catch block applies the same
                 // fallback.
                 if (sendText == null)
-                    throw (new Exception());
+                    throw new Exception();
                 return sendText;
             }
             return text;
@@ -280,8 +278,7 @@ public partial class ResourceText
                 {
                     HttpContext.Current.Application["GridViewMenu"] = "en-US";
                     object data = null;
-                    string key = "CompanyMenu";
-                    if (GetStringDB(key, null, ref data) && data != null)
+                    if (GetStringDB("CompanyMenu", null, ref data) && data != null)
                     {
                         HttpContext.Current.Application["GridViewMenu"] = Convert.ToString(data).Trim().Replace(" ", "");
                     }
@@ -345,18 +342,18 @@ public partial class ResourceText
 
                     }
                     else if (grid.Columns[i] is TemplateField)
-                        ((TemplateField)grid.Columns[i]).HeaderText = GetString(((TemplateField)grid.Columns[i]).SortExpression, ((TemplateField)grid.Columns[i]).HeaderText);
+                        grid.Columns[i].HeaderText = GetString(((TemplateField)grid.Columns[i]).SortExpression, grid.Columns[i].HeaderText);
                     else if (grid.Columns[i] is CommandField)
                     {
                         if (((CommandField)grid.Columns[i]).ShowEditButton && grid.HeaderRow != null)
                         {
                             // The edit column header is written into the rendered header row, which
                             // an unbound grid does not have yet.
-                            grid.HeaderRow.Cells[i].Text = GetString("EDIT", ((CommandField)grid.Columns[i]).HeaderText);
+                            grid.HeaderRow.Cells[i].Text = GetString("EDIT", grid.Columns[i].HeaderText);
                         }
                     }
                     else if (grid.Columns[i] is ButtonField)
-                        ((ButtonField)grid.Columns[i]).HeaderText = GetString(((ButtonField)grid.Columns[i]).CommandName, ((ButtonField)grid.Columns[i]).HeaderText);
+                        grid.Columns[i].HeaderText = GetString(((ButtonField)grid.Columns[i]).CommandName, grid.Columns[i].HeaderText);
                 }
             }
 

@@ -166,7 +166,7 @@ public partial class RensaBex
         // connection may still apply.
         if (key != 0)
         {
-            bool SetCommPassword = axCZKEM1.SetCommPassword(key);
+            axCZKEM1.SetCommPassword(key);
         }
 
         Connected = axCZKEM1.Connect_Net(ip, port);
@@ -188,7 +188,7 @@ public partial class RensaBex
 
         if (key != 0)
         {
-            bool SetCommPassword = axCZKEM1.SetCommPassword(key);
+            axCZKEM1.SetCommPassword(key);
         }
 
         Connected = axCZKEM1.Connect_Com(comm, device_no, baudrate);
@@ -228,12 +228,12 @@ public partial class RensaBex
 
     public void EnableDevice()
     {
-        bool EnableDevice = axCZKEM1.EnableDevice(Device_No, true);
+        axCZKEM1.EnableDevice(Device_No, true);
     }
 
     public void DisableDevice()
     {
-        bool EnableDevice = axCZKEM1.EnableDevice(Device_No, false);
+        axCZKEM1.EnableDevice(Device_No, false);
     }
 
     public string GetDeviceIP()
@@ -242,7 +242,7 @@ public partial class RensaBex
 
         if (Connected == true)
         {
-            bool GetDeviceIP = axCZKEM1.GetDeviceIP(Device_No, ref ip);
+            axCZKEM1.GetDeviceIP(Device_No, ref ip);
         }
 
         return ip;
@@ -263,7 +263,7 @@ public partial class RensaBex
 
         if (Connected == true)
         {
-            bool GetSDKVersion = axCZKEM1.GetSDKVersion(ref version);
+            axCZKEM1.GetSDKVersion(ref version);
         }
 
         return version;
@@ -275,7 +275,7 @@ public partial class RensaBex
         
         if (Connected == true)
         {
-            bool GetFirmwareVersion = axCZKEM1.GetFirmwareVersion(Device_No, ref version);
+            axCZKEM1.GetFirmwareVersion(Device_No, ref version);
         }
         return version;
     }
@@ -286,7 +286,7 @@ public partial class RensaBex
 
         if (Connected == true)
         {
-            bool GetDeviceStatus = axCZKEM1.GetDeviceStatus(Device_No, status, ref value);
+            axCZKEM1.GetDeviceStatus(Device_No, status, ref value);
         }
 
         return value;
@@ -298,7 +298,7 @@ public partial class RensaBex
 
         if (Connected == true)
         {
-            bool GetDeviceInfo = axCZKEM1.GetDeviceInfo(Device_No, info, ref value);
+            axCZKEM1.GetDeviceInfo(Device_No, info, ref value);
         }
 
         return value;
@@ -407,8 +407,7 @@ public partial class RensaBex
                 // The card number is read from the value the SDK caches for the user just
                 // returned, so it must be read inside the loop before the next GetAllUserInfo
                 // call.
-                int TempCardNo = axCZKEM1.get_CardNumber(0);
-                cardno = TempCardNo.ToString();
+                cardno = axCZKEM1.get_CardNumber(0).ToString();
 
                 // Each user record ends with '|', so the result is empty when there are no users
                 // and otherwise ends with a trailing separator.

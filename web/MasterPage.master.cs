@@ -346,17 +346,17 @@ public partial class MasterPage : System.Web.UI.MasterPage
 
     private string ThaiEncoding(string thai)
     {
-        Encoding thai1 = Encoding.GetEncoding(Encoding.Default.CodePage);
-        Encoding enUS = Encoding.GetEncoding(874);
+        Encoding defaultEncoding = Encoding.GetEncoding(Encoding.Default.CodePage);
+        Encoding thaiEncoding = Encoding.GetEncoding(874);
 
-        byte[] enBytes = thai1.GetBytes(thai);
+        byte[] bytes = defaultEncoding.GetBytes(thai);
 
 
 
         // The text's bytes under the default code page are reread as code page 874 and converted
         // to Unicode, which repairs Thai stored as single-byte text.
-        byte[] tmp = System.Text.Encoding.Convert(enUS, System.Text.Encoding.Unicode, enBytes);
+        byte[] unicodeBytes = System.Text.Encoding.Convert(thaiEncoding, System.Text.Encoding.Unicode, bytes);
 
-        return System.Text.Encoding.Unicode.GetString(tmp);
+        return System.Text.Encoding.Unicode.GetString(unicodeBytes);
     }
 }

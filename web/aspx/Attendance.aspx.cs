@@ -229,7 +229,7 @@ public partial class aspx_Attendance : System.Web.UI.Page
             {
                 case "TW":
                 case "LW":
-                    while ((int)fromDate.DayOfWeek != 0)
+                    while (fromDate.DayOfWeek != DayOfWeek.Sunday)
                     {
                         fromDate = fromDate.AddDays(-1);
                     }
@@ -901,7 +901,7 @@ public partial class aspx_Attendance : System.Web.UI.Page
         switch (ddlPeriod.SelectedValue)
         {
             case "TW":
-                while ((int)fromDate.DayOfWeek != 0)
+                while (fromDate.DayOfWeek != DayOfWeek.Sunday)
                 {
                     fromDate = fromDate.AddDays(-1);
                 }
@@ -1563,13 +1563,13 @@ public partial class aspx_Attendance : System.Web.UI.Page
         string badgeNo = ((LinkButton)sender).Text;
         string badgeName = ((LinkButton)sender).CommandArgument;
 
-        string badgeNo0 = User.Identity.Name.Split('|')[2];
+        string dept = User.Identity.Name.Split('|')[2];
 
-        string role = badgeNo0.Equals(String.Empty) ? "Admin" : "Dept";
+        string role = dept.Equals(String.Empty) ? "Admin" : "Dept";
 
-        string temp = badgeNo + "|" + badgeName + "|" + badgeNo0 + "||||";
+        string userInfo = badgeNo + "|" + badgeName + "|" + dept + "||||";
 
-        Response.Cookies.Add(new Authentication().AuthenticateCookie(temp, role));
+        Response.Cookies.Add(new Authentication().AuthenticateCookie(userInfo, role));
         Session.Remove("DateNow");
         Response.Redirect(@"~\aspx\Attendance.aspx");
     }

@@ -51,8 +51,8 @@ public partial class aspx_AuditList : System.Web.UI.Page
 
         if (!IsPostBack)
         {
-            Authentication badge = new Authentication();
-            badge.AuthenticateRequest();
+            Authentication authentication = new Authentication();
+            authentication.AuthenticateRequest();
             if (!User.IsInRole("Admin") && !User.IsInRole("Dept"))
             {
                 Response.Redirect("~\\Logout.aspx");
@@ -70,12 +70,12 @@ public partial class aspx_AuditList : System.Web.UI.Page
             {
                 if (myGridCookie["ROWCOUNT"] != null)
                 {
-                    int myTestVar;
+                    int rowCount;
                     try
                     {
-                        myTestVar = Convert.ToInt32(myGridCookie["ROWCOUNT"].ToString());
-                        GridView1.PageSize = myTestVar;
-                        txtRowCount.Text = myTestVar.ToString();
+                        rowCount = Convert.ToInt32(myGridCookie["ROWCOUNT"].ToString());
+                        GridView1.PageSize = rowCount;
+                        txtRowCount.Text = rowCount.ToString();
                     }
                     catch
                     {
@@ -391,7 +391,7 @@ public partial class aspx_AuditList : System.Web.UI.Page
     protected void btnRefresh_Click(object sender, ImageClickEventArgs e)
     {
         // Check for empty value and pervent form refresh.
-        if (!txtSecond.Text.Equals(String.Empty) && !txtSecond.Text.Equals(String.Empty))
+        if (!txtSecond.Text.Equals(String.Empty))
         {
             try
             {

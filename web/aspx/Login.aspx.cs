@@ -145,7 +145,7 @@ public partial class aspx_Login : System.Web.UI.Page
         }
         finally
         {
-            if (conn != null) ((OleDbConnection)conn).Close();
+            if (conn != null) conn.Close();
         }
     }
 
@@ -333,7 +333,7 @@ public partial class aspx_Login : System.Web.UI.Page
         }
         finally
         {
-            if (conn != null) ((OleDbConnection)conn).Close();
+            if (conn != null) conn.Close();
         }
 
         if (isAuthenticated)
@@ -428,7 +428,7 @@ public partial class aspx_Login : System.Web.UI.Page
         }
         finally
         {
-            if (conn != null) ((OleDbConnection)conn).Close();
+            if (conn != null) conn.Close();
         }
 
         return theLanguage;

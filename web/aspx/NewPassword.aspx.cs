@@ -34,7 +34,7 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 		}
 	}
 	protected void btnSubmit_Click(object sender, EventArgs e) {
-		string sqlServer = string.Empty;
+		string provider = string.Empty;
 		string dataSource = string.Empty;
 		string connectionString = string.Empty;
 
@@ -46,7 +46,7 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 					string[] strConnection = ResourceDatas[++i].Split('|');
 
 					if (strConnection[0].Equals("VFP")) {
-						sqlServer = strConnection[1];
+						provider = strConnection[1];
 						dataSource = strConnection[2];
 					}
 				}
@@ -61,7 +61,7 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 		string userPass = txtUserPW.Text;
 		string badgeNo = string.Empty;
 
-		strConnect = String.Format("Provider=" + sqlServer + ";Data Source=" + dataSource + "badge.dbf;Mode=ReadWrite;Collating Sequence=machine;CodePage=1252");
+		strConnect = String.Format("Provider=" + provider + ";Data Source=" + dataSource + "badge.dbf;Mode=ReadWrite;Collating Sequence=machine;CodePage=1252");
 		try {
 			oleDbConnection = new OleDbConnection(strConnect);
 			oleDbConnection.Open();
@@ -94,7 +94,7 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 	}
 	private string GetLanguage() {
 		string language = string.Empty;
-	    string sqlServer = string.Empty;
+	    string provider = string.Empty;
 	    string dataSource = string.Empty;
 	    string connectionString = string.Empty;
 
@@ -105,7 +105,7 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 					string[] strConnection = ResourceDatas[++i].Split('|');
 
 					if (strConnection[0].Equals("VFP")) {
-						sqlServer = strConnection[1];
+						provider = strConnection[1];
 						dataSource = strConnection[2];
 					}
 				}
@@ -117,7 +117,7 @@ public partial class aspx_NewPassword : System.Web.UI.Page {
 		string strConnect = string.Empty;
 		string strSelect = string.Empty;
 
-		strConnect = String.Format("Provider=" + sqlServer + ";Data Source=" + dataSource + "badge.dbf;Mode=ReadWrite;Collating Sequence=machine;CodePage=1252");
+		strConnect = String.Format("Provider=" + provider + ";Data Source=" + dataSource + "badge.dbf;Mode=ReadWrite;Collating Sequence=machine;CodePage=1252");
 		try {
 			oleDbConnection = new OleDbConnection(strConnect);
 			oleDbConnection.Open();

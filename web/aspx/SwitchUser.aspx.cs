@@ -205,7 +205,7 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
         }
         finally
         {
-            if (conn != null) ((OleDbConnection)conn).Close();
+            if (conn != null) conn.Close();
         }
     }
 
@@ -295,11 +295,11 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
                 }
             }
 
-            string theDateTime = "||||";
+            string theEmptyFields = "||||";
 
             #endregion "Find name"
 
-            string theUserName = theBadgeNo + "|" + theBadgeName + "|" + theUserID + theDateTime;
+            string theUserName = theBadgeNo + "|" + theBadgeName + "|" + theUserID + theEmptyFields;
             string theRoles = theUserRole;
 
             Response.Cookies.Add(new Authentication().AuthenticateCookie(theUserName, theRoles));
@@ -401,7 +401,7 @@ public partial class aspx_SwitchUser : System.Web.UI.Page
         }
         finally
         {
-            if (conn != null) ((OleDbConnection)conn).Close();
+            if (conn != null) conn.Close();
         }
 
         return theLanguage;

@@ -59,11 +59,3 @@ public static class MellatroEncoder
     public static string mySpanva() { return nameof(mySpanva); }
     public static string myStyleCpn_Ufeh_Kptr___Tef__Px__Sem___() { return nameof(myStyleCpn_Ufeh_Kptr___Tef__Px__Sem___); }
 }
-
-namespace MellatroHelper
-{
-    public static class DesignHelper
-    {
-        public static string GetFingerLocation() { return nameof(GetFingerLocation); }
-    }
-}

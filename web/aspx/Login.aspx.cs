@@ -23,20 +23,6 @@ public partial class aspx_Login : System.Web.UI.Page
 
     #endregion "Api windows DLL"
 
-    #region "Property"
-
-    protected new System.Web.Profile.DefaultProfile Profile
-    {
-        get { return ((System.Web.Profile.DefaultProfile)(this.Context.Profile)); }
-    }
-
-    protected new HttpApplication ApplicationInstance
-    {
-        get { return (this.Context.ApplicationInstance); }
-    }
-
-    #endregion "Property"
-
     #region "Event"
 
     protected void Page_Load(object sender, EventArgs e)

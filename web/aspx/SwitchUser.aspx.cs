@@ -10,20 +10,6 @@ using System.Data.OleDb;
 
 public partial class aspx_SwitchUser : System.Web.UI.Page
 {
-    #region "Property"
-
-    protected new System.Web.Profile.DefaultProfile Profile
-    {
-        get { return ((System.Web.Profile.DefaultProfile)(this.Context.Profile)); }
-    }
-
-    protected new HttpApplication ApplicationInstance
-    {
-        get { return (this.Context.ApplicationInstance); }
-    }
-
-    #endregion "Property"
-
     bool isNoRow;
 
     #region "Event"
